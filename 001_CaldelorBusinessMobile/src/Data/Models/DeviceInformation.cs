@@ -1,0 +1,22 @@
+using Caldelor.Business.Mobile.Data.Models;
+
+namespace Caldelor.Business.Mobile.Data.Models;
+
+public class DeviceInformation: Identified
+{
+    
+    /// <summary>
+    /// The null! initializers are overwritten by this constructor.
+    /// </summary>
+    public DeviceInformation(string manufacturer, string model, string operatingSystem)
+    {
+        Manufacturer = manufacturer;
+        Model = model;
+        OperatingSystem = operatingSystem;
+    }
+
+    public string Manufacturer { get; set; } = null!;
+    public string Model { get; set; } = null!;
+
+    public string OperatingSystem { get; set; } = null!;
+}

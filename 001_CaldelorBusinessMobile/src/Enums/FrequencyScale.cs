@@ -1,0 +1,7 @@
+namespace Caldelor.Business.Mobile.Enums;
+
+public enum FrequencyScale
+{
+    Logarithmic,
+    Linear
+}

@@ -1,0 +1,9 @@
+namespace Caldelor.Business.Mobile.Enums;
+
+public enum ToolPageType
+{
+    Decibel,
+    Spectrum,
+    Spectrogram,
+    Measurement
+}

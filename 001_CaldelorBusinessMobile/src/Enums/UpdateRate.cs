@@ -1,0 +1,8 @@
+namespace Caldelor.Business.Mobile.Enums;
+
+public enum UpdateRate
+{
+    Slow,
+    Fast,
+    Impulse,
+}

@@ -1,0 +1,7 @@
+namespace Caldelor.Business.Mobile.Helpers;
+
+/// <summary>
+/// Delegates for the app moving to the foreground or the background.
+/// </summary>
+public delegate void OnForegroundEventHandler();
+public delegate void OnBackgroundEventHandler();

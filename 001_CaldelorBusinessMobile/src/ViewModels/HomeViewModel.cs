@@ -1,0 +1,11 @@
+namespace Caldelor.Business.Mobile.ViewModels;
+
+/// <summary>
+/// Adds no members of its own beyond the BaseViewModel lifecycle.
+/// </summary>
+public class HomeViewModel : BaseViewModel
+{
+    public HomeViewModel()
+    {
+    }
+}

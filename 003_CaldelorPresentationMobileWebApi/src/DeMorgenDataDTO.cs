@@ -1,0 +1,27 @@
+using System.ComponentModel.DataAnnotations;
+
+namespace Caldelor.Presentation.MobileWebApi.DTO;
+
+/// <summary>
+/// Readings from an external sensor; Longitude and Latitude stay null when the sensor reports no
+/// position.
+/// </summary>
+public class DeMorgenDataDTO
+{
+    [Required]
+    public string SensorId { get; set; }
+
+    [Required]
+    public DateTime TimeStamp { get; set; }
+    public double? Longitude { get; set; }
+    public double? Latitude { get; set;}
+    /// <summary>
+    /// A double is never null, so an omitted level binds as 0 and still passes this check.
+    /// </summary>
+    [Required]
+    public double LAeqt { get; set; }
+    [Required]
+    public double LAMin { get; set; }
+    [Required]
+    public double LAMax { get; set; }
+}

@@ -1,0 +1,109 @@
+using SkiaSharp;
+using Visualization.Extensions;
+using Visualization.Plot.Axes;
+using Visualization.Plot.Rendering;
+
+namespace Visualization.Plot;
+
+public class GraphPlot : PlotBase
+{
+    //Fields
+    public SKPoint[] _data = new SKPoint[0];
+    public SKPoint[] Data
+    {
+        private get
+        {
+            return _data;
+        }
+        set
+        {
+            // Assigning the array raises DataChangedEvent, but changing elements inside the same
+            // array does not.
+            _data = value;
+            this.DataChanged();
+        }
+    }
+    public float MinimumPixelDistance = 3;
+
+    // Overrides
+    public override void DrawData(IPlotRenderer renderer)
+    {
+        if (this.Data == null || this.Data.Length == 0)
+            return;
+
+        // A distance of zero draws every segment; any other value merges points closer than that
+        // many canvas pixels.
+        if (MinimumPixelDistance == 0)
+            this.DrawGraphPlot(renderer);
+        else
+            this.DrawAveragedGraphPlot(renderer);
+    }
+
+    private void DrawGraphPlot(IPlotRenderer renderer)
+    {
+        int xMinIndex = this.GetStartXIndex();
+        // The start index skips a leading non-positive X on a logarithmic axis, where it cannot be
+        // normalized.
+        SKPoint prev = this.Data[xMinIndex];
+
+        for (int i = xMinIndex + 1; i < this.Data.Length; i++)
+        {
+            renderer.DrawLineData(prev, this.Data[i]);
+            prev = this.Data[i];
+        }
+    }
+
+    private void DrawAveragedGraphPlot(IPlotRenderer renderer)
+    {
+        int xMinIndex = this.GetStartXIndex();
+        SKPoint prev = this.Data[xMinIndex];
+        // Sum and count of the Y values merged since the last drawn point.
+        float averagedPrevY = 0;
+        int averaging = 0;
+
+        for (int i = xMinIndex + 1; i < this.Data.Length; i++)
+        {
+            // Skip plotting if the point is outside the view
+            if (!renderer.XAxisRenderer.InsideView(this.Data[i].X))
+                continue;
+
+            // If points are within MinimumPixelDistance, average them
+            if (renderer.XAxisRenderer.CanvasDistance(this.Data[i].X, prev.X) < MinimumPixelDistance)
+            {
+                averagedPrevY += this.Data[i].Y;
+                averaging++;
+            }
+            else
+            {
+                if (averaging > 0)
+                {
+                    // Smooth the averaged point with the new point
+                    averagedPrevY += this.Data[i].Y;
+                    averaging++;
+                    // The merged point sits at the X of the closing sample, with the mean Y:
+                    // merging 2, 4 and a closing 6 gives Y = 4.
+                    SKPoint smoothedPrev = new SKPoint(this.Data[i].X, averagedPrevY / averaging);
+                    renderer.DrawLineData(prev, smoothedPrev);
+                    prev = smoothedPrev;
+                    averagedPrevY = 0;
+                    averaging = 0;
+                }
+                else
+                {
+                    renderer.DrawLineData(prev, this.Data[i]);
+                    prev = this.Data[i];
+                }
+            }
+        }
+    }
+
+    private int GetStartXIndex()
+    {
+        // Only index 0 is checked, so any later non-positive X is still drawn.
+        return this.XAxis.ScaleType == ScaleType.Logarithmic && this.Data[0].X <= 0f ? 1 : 0;
+    }
+
+    public override void DrawUI(IPlotRenderer renderer)
+    {
+    }
+}

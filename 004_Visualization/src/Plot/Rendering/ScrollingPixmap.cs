@@ -1,0 +1,73 @@
+using SkiaSharp;
+using System.Runtime.InteropServices;
+
+namespace Visualization.Plot.Rendering;
+public class ScrollingPixmap : SKPixmap
+{
+     /// <summary>
+     /// The row where the next append is written, which is also the first row shown.
+     /// </summary>
+     int _offset;
+    uint[] _circularPixelBuffer;
+    GCHandle _pinnedBufferHandle;
+    int _width;
+    int _height;
+    const int AddrSize = 4;
+
+    public ScrollingPixmap(int width, int height, SKColor? initColor)
+    {
+        if (width <= 0 || height <= 0)
+            throw new ArgumentException("width and height need to be at least 1");
+        _width = width;
+        _height = height;
+        uint usedInitColor = (uint)(initColor ?? SKColors.Transparent);
+        // Two copies of each row let the visible window always be one contiguous block of the
+        // buffer, so it never has to be moved.
+        _circularPixelBuffer = Enumerable.Repeat(usedInitColor, width * height *2).ToArray(); // *2 for double buffering - only moves memory when full
+        // The buffer is pinned because the pixmap keeps a raw pointer to it.
+        _pinnedBufferHandle = GCHandle.Alloc(_circularPixelBuffer, GCHandleType.Pinned);
+        UpdateHandle();
+
+    }
+    public void Append(uint[] pixels)
+    {
+        // Only whole rows may be appended.
+        if (pixels.Length % Width != 0)
+            throw new ArgumentException("The number of pixels to append is not a multiple of the pixmap's width");
+
+        int rows = pixels.Length / Width;
+
+        // Move the new pixels in the pixel array
+        Array.Copy(pixels, 0, _circularPixelBuffer, _offset * Width, pixels.Length);
+
+        // Update offset and handle wrap - around
+        _offset = (_offset + rows) % Height;
+
+        // Copy the pixels a second time relative to the new offset
+        Array.Copy(pixels, 0, _circularPixelBuffer, (_offset + Height - rows) * Width, pixels.Length);
+
+        UpdateHandle();
+    }
+
+    // Point the pixmap at the current position (Handle + offset)
+    void UpdateHandle()
+    {
+        SKImageInfo imageInfo = new SKImageInfo(_width, _height);
+        this.Reset(imageInfo, OffsetAddress(), imageInfo.RowBytes);
+    }
+
+    nint OffsetAddress()
+    {
+        // The offset is in rows and each pixel is 4 bytes: row 3 of width 100 starts 1200 bytes
+        // in.
+        return nint.Add(_pinnedBufferHandle.AddrOfPinnedObject(), _offset * Width * AddrSize);
+    }
+
+    public void Dispose()
+    {
+        base.Dispose();
+        // The handle is freed after the base pixmap is released, so nothing still points into the
+        // unpinned buffer.
+        _pinnedBufferHandle.Free();
+    }
+}
