@@ -8,7 +8,7 @@ public static class AudioUtilities
     public const double ReferencePressure = 2E-5;
 
     /// <summary>
-    /// Mean square pressure below which levels are floored (-86 dB re 20 µPa), so silence gives a
+    /// Mean square pressure below which levels are floored (-106 dB re 20 µPa), so silence gives a
     /// finite level.
     /// </summary>
     private const double MinPower = 1E-20;
