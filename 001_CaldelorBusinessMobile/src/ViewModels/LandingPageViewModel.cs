@@ -3,7 +3,7 @@ using CommunityToolkit.Mvvm.Input;
 using Caldelor.Business.Mobile.Configuration;
 using Caldelor.Business.Mobile.Enums;
 using Caldelor.Business.Mobile.Services.Analytics;
-using Caldelor.Business.Mobile.Services.Analytics.Events;
+using static Caldelor.Business.Mobile.Services.Analytics.Events;
 using Caldelor.Business.Mobile.Services.PushMessaging;
 
 namespace Caldelor.Business.Mobile.ViewModels;

@@ -4,7 +4,10 @@ namespace Caldelor.Business.Mobile.Data.Models;
 
 public class DeviceInformation: Identified
 {
-    
+    public DeviceInformation()
+    {
+    }
+
     /// <summary>
     /// The null! initializers are overwritten by this constructor.
     /// </summary>
@@ -19,4 +22,9 @@ public class DeviceInformation: Identified
     public string Model { get; set; } = null!;
 
     public string OperatingSystem { get; set; } = null!;
+
+    public string? Idiom { get; set; }
+    public string? DeviceType { get; set; }
+    public string? Platform { get; set; }
+    public string? VersionString { get; set; }
 }

@@ -4,7 +4,7 @@ using System.Threading;
 using System.Threading.Tasks;
 using Caldelor.Business.Mobile.Data.Models;
 using Caldelor.Business.Mobile.Services.Analytics;
-using Caldelor.Business.Mobile.Services.Analytics.Events;
+using static Caldelor.Business.Mobile.Services.Analytics.Events;
 using Caldelor.Business.Mobile.Services.Messages.DebugMessaging;
 using Caldelor.Business.Mobile.Storage.Local;
 namespace Caldelor.Business.Mobile.Services.Measurements

@@ -3,7 +3,7 @@ using System.Threading.Tasks;
 using CommunityToolkit.Mvvm.ComponentModel;
 using CommunityToolkit.Mvvm.Input;
 using Caldelor.Business.Mobile.Services.Analytics;
-using Caldelor.Business.Mobile.Services.Analytics.Events;
+using static Caldelor.Business.Mobile.Services.Analytics.Events;
 using Caldelor.Business.Mobile.Services.Measurements;
 using Caldelor.Business.Mobile.Services.Surveys;
 using Caldelor.Business.Mobile.ViewModels.Controls;

@@ -1,6 +1,7 @@
 using System;
 using System.Threading.Tasks;
 using System.Timers;
+using Timer = System.Timers.Timer;
 using CommunityToolkit.Mvvm.Messaging;
 using Caldelor.Business.Mobile.Configuration;
 namespace Caldelor.Business.Mobile.Services.Messages.RemoteUserMessaging
