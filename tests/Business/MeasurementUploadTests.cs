@@ -1,0 +1,120 @@
+using System.ComponentModel.DataAnnotations;
+using System.Net;
+using System.Net.Sockets;
+using System.Text.Json;
+using Caldelor.Audio.Mobile;
+using Caldelor.Business.Mobile.Data.Models;
+using Caldelor.Business.Mobile.Data.Models.Survey;
+using Caldelor.Business.Mobile.Services.DeviceInfo;
+using Caldelor.Business.Mobile.Services.Surveys;
+using Caldelor.Business.Mobile.Storage.Cloud.Infrastructure;
+using Caldelor.Business.Mobile.Storage.Cloud.Repositories;
+using Caldelor.Presentation.MobileWebApi.DTO.Measurement;
+using Caldelor.Presentation.MobileWebApi.DTO.Survey;
+
+namespace Caldelor.Tests.Business;
+
+public class MeasurementUploadTests
+{
+    class Phone : IDeviceInfoService
+    {
+        public Task<string> GetDeviceId() => Task.FromResult("device");
+        public void ResetDeviceId() { }
+        public DeviceInformation GetDeviceInfo() => new() { Model = "Pixel 8", Manufacturer = "Google", Platform = "Android" };
+    }
+
+    [Fact]
+    public void MeasurementMapsToTheUploadShapeTheWebApiAccepts()
+    {
+        var live = new LiveSurvey(new Survey
+        {
+            Id = "s", Title = "Test",
+            Questions = [new SurveyQuestion { Id = "level", Question = "How loud?", Type = SurveyQuestionType.Ratio, Options = ["Loud", "Soft"] }]
+        });
+        live.Respond("1");
+        var measurement = new Measurement
+        {
+            Name = "Measurement", StartTimestampUTC = new DateTime(2025, 4, 30, 12, 0, 0, DateTimeKind.Utc), Duration = 6,
+            MicrophoneCalibrationOffset = -1.5f, LocalId = Guid.NewGuid(),
+            Recording = new Recording { Data = new float[10], SampleRate = 48000, Duration = 6 },
+            Acoustics = new Acoustics { LAeq = 55, LASmax = 60, LASmin = 50, LAFmax = 62, LAFmin = 48 },
+            Coordinates = new Coordinates { Latitude = 52.09, Longitude = 5.12, Accuracy = 8 },
+            Survey = live.Complete(),
+            DeviceInfo = new DeviceInformation { Model = "Pixel 8", Manufacturer = "Google", Idiom = "Phone", DeviceType = "Physical", Platform = "Android", VersionString = "15" },
+        };
+
+        var dto = measurement.ToDTO();
+
+        Assert.Equal((measurement.Name, measurement.StartTimestampUTC, 6f, -1.5f), (dto.Name, dto.StartTimestampUTC, dto.Duration, dto.MicrophoneCalibrationOffset));
+        Assert.Equal((55, 60, 50, 62, 48), (dto.Acoustics!.LAeq, dto.Acoustics.LASmax, dto.Acoustics.LASmin, dto.Acoustics.LAFmax, dto.Acoustics.LAFmin));
+        Assert.Equal((52.09, 5.12, 8), (dto.Coordinates!.Latitude, dto.Coordinates.Longitude, dto.Coordinates.Accuracy!.Value));
+        var question = Assert.Single(dto.Survey!.CompletedQuestions);
+        Assert.Equal(("s", "level", "Ratio", "How loud?", "1"), (dto.Survey.Id, question.Id, question.Type, question.Question, question.Response.Single()));
+        Assert.Equal("Pixel 8|Google|Phone|Physical|Android|15", string.Join("|", dto.DeviceInfo!.Model, dto.DeviceInfo.Manufacturer,
+            dto.DeviceInfo.Idiom, dto.DeviceInfo.DeviceType, dto.DeviceInfo.Platform, dto.DeviceInfo.VersionString));
+        Assert.True(Validator.TryValidateObject(dto, new ValidationContext(dto), null, true));
+    }
+
+    [Fact]
+    public void StoredMeasurementIdBecomesTheCloudId()
+    {
+        var id = Guid.NewGuid();
+        var model = new MeasurementDTO
+        {
+            Id = id, Duration = 6,
+            Survey = new CompletedSurveyDTO { Id = "s", CompletedQuestions = [new CompletedSurveyQuestionDTO { Id = "q", Type = "MultiSelectOther", Options = [], Response = ["a", "b"] }] }
+        }.ToModel();
+        Assert.Equal((id, (Guid?)null), (model.CloudId, model.LocalId));
+        Assert.Equal(SurveyQuestionType.MultiSelectOther, model.Survey!.CompletedQuestions.Single().Type);
+    }
+
+    // The same check MeasurementService.Upload runs before any network call.
+    [Theory]
+    [InlineData(2025, 6f, true)]
+    [InlineData(1999, 6f, false)]
+    [InlineData(2025, -1f, false)]
+    public void UploadRulesOnTheMeasurement(int year, float duration, bool valid)
+    {
+        var measurement = new Measurement { StartTimestampUTC = new DateTime(year, 1, 2), Duration = duration };
+        Assert.Equal(valid, Validator.TryValidateObject(measurement, new ValidationContext(measurement), null, true));
+    }
+
+    [Fact]
+    public async Task PostsMeasurementWithTokenAndThisDevicesInfoThenItsRecording()
+    {
+        var probe = new TcpListener(IPAddress.Loopback, 0);
+        probe.Start();
+        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
+        probe.Stop();
+        var config = new CloudConnectionConfiguration { BaseUrl = $"http://localhost:{port}/", Token = "t0ken" };
+        using var listener = new HttpListener();
+        listener.Prefixes.Add(config.BaseUrl);
+        listener.Start();
+        var cloudId = Guid.NewGuid();
+        var seen = new List<string>();
+        var server = Task.Run(async () =>
+        {
+            for (int i = 0; i < 2; i++)
+            {
+                var context = await listener.GetContextAsync();
+                var body = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
+                seen.Add($"{context.Request.HttpMethod} {context.Request.Url!.AbsolutePath} {context.Request.Headers["Authorization"]} {context.Request.ContentType}");
+                var stored = i == 0 ? JsonSerializer.Deserialize<MeasurementDTO>(body)! : null;
+                if (stored != null) stored.Id = cloudId;
+                var reply = JsonSerializer.SerializeToUtf8Bytes(stored ?? (object)body.Length);
+                await context.Response.OutputStream.WriteAsync(reply);
+                context.Response.Close();
+            }
+        });
+        var client = new CloudHttpClient(new AuthorizedHttpClientHandler(new AuthorizationTokenProvider(config)), config);
+        var repository = new CloudMeasurementRepository(client, new Phone());
+
+        var uploaded = await repository.PostMeasurementAsync(new Measurement { Name = "m", StartTimestampUTC = DateTime.UtcNow, Duration = 6 });
+        await repository.PostRecordingAsync(uploaded.CloudId!.Value, new MemoryStream(new byte[44]));
+        await server;
+
+        Assert.Equal(cloudId, uploaded.CloudId);
+        Assert.Equal(("Pixel 8", "Android"), (uploaded.DeviceInfo!.Model, uploaded.DeviceInfo.Platform));
+        Assert.Equal([$"POST /Measurement Bearer t0ken application/json; charset=utf-8", $"POST /Measurement/{cloudId}/Recording Bearer t0ken audio/wav"], seen);
+    }
+}
