@@ -188,12 +188,14 @@ public static class MauiProgram
     {
         EntryHandler.Mapper.AppendToMapping("Entry", (handler, view) =>
         {
+#if ANDROID
             // Remove underline border
             handler.PlatformView.BackgroundTintList = Android.Content.Res.ColorStateList.ValueOf(Android.Graphics.Color.Transparent);
 
             // Set cursor color
             if (Android.OS.Build.VERSION.SdkInt >= Android.OS.BuildVersionCodes.Q)
                 handler.PlatformView.TextCursorDrawable.SetTint(ColorHelper.Accent.ToPlatform());
+#endif
         });
     }
 
