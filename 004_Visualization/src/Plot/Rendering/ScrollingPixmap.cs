@@ -52,7 +52,7 @@ public class ScrollingPixmap : SKPixmap
     // Point the pixmap at the current position (Handle + offset)
     void UpdateHandle()
     {
-        SKImageInfo imageInfo = new SKImageInfo(_width, _height);
+        SKImageInfo imageInfo = new SKImageInfo(_width, _height, SKColorType.Rgba8888);
         this.Reset(imageInfo, OffsetAddress(), imageInfo.RowBytes);
     }
 
