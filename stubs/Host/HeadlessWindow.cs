@@ -1,0 +1,45 @@
+// Stands in for the phone's window: a window handler without a platform view whose MauiContext
+// serves the app's elements what they look up through it, animations ticking on the UI thread.
+using Microsoft.Maui.Animations;
+using Microsoft.Maui.Handlers;
+
+namespace Caldelor.Host;
+
+sealed class HeadlessWindowHandler : WindowHandler
+{
+    protected override object CreatePlatformElement() => new object();
+
+    public static MauiContext Context(IServiceProvider services, UiThread ui) =>
+        new(new WindowServices(services, new AnimationManager(new UiTicker(ui))));
+
+    sealed class WindowServices(IServiceProvider services, IAnimationManager animations) : IServiceProvider
+    {
+        public object? GetService(Type serviceType) =>
+            serviceType == typeof(IAnimationManager) ? animations : services.GetService(serviceType);
+    }
+
+    /// <summary>The display's frame clock: fires at MaxFps on the UI thread while animations run.</summary>
+    sealed class UiTicker(UiThread ui) : ITicker
+    {
+        IDispatcherTimer? _timer;
+
+        public bool IsRunning => _timer != null;
+        public bool SystemEnabled => true;
+        public int MaxFps { get; set; } = 60;
+        public Action? Fire { get; set; }
+
+        public void Start()
+        {
+            _timer = ui.Dispatcher.CreateTimer();
+            _timer.Interval = TimeSpan.FromMilliseconds(1000.0 / MaxFps);
+            _timer.Tick += (_, _) => Fire?.Invoke();
+            _timer.Start();
+        }
+
+        public void Stop()
+        {
+            _timer?.Stop();
+            _timer = null;
+        }
+    }
+}

@@ -1,0 +1,111 @@
+// Stands in for the phone's main (UI) thread: one thread running a message loop with its own
+// SynchronizationContext, offered to MAUI as its dispatcher and to Essentials as MainThread.
+using System.Collections.Concurrent;
+using Microsoft.Maui.Dispatching;
+
+namespace Caldelor.Host;
+
+public sealed class UiThread : SynchronizationContext, IDispatcherProvider
+{
+    readonly BlockingCollection<Action> _queue = new();
+    readonly Thread _thread;
+    readonly UiDispatcher _dispatcher;
+
+    public UiThread()
+    {
+        _dispatcher = new UiDispatcher(this);
+        _thread = new Thread(Loop) { IsBackground = true, Name = "phone-ui" };
+        _thread.Start();
+    }
+
+    public IDispatcher Dispatcher => _dispatcher;
+    public bool IsCurrent => Thread.CurrentThread == _thread;
+
+    void Loop()
+    {
+        SetSynchronizationContext(this);
+        foreach (var work in _queue.GetConsumingEnumerable())
+        {
+            // An exception nothing catches would end the app on the phone; here it is logged and
+            // the loop goes on, so the screen can still be read.
+            try { work(); }
+            catch (Exception e) { Console.Error.WriteLine($"[crash] {e}"); }
+        }
+    }
+
+    public override void Post(SendOrPostCallback d, object? state) => _queue.Add(() => d(state));
+
+    public override void Send(SendOrPostCallback d, object? state)
+    {
+        if (IsCurrent) d(state);
+        else Invoke(() => d(state)).GetAwaiter().GetResult();
+    }
+
+    public override SynchronizationContext CreateCopy() => this;
+
+    /// <summary>Runs the work on the UI thread and completes when it (and what it awaits) is done.</summary>
+    public Task<T> Invoke<T>(Func<Task<T>> work)
+    {
+        var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
+        Post(async _ =>
+        {
+            try { done.SetResult(await work()); }
+            catch (Exception e) { done.SetException(e); }
+        }, null);
+        return done.Task;
+    }
+
+    public Task Invoke(Func<Task> work) => Invoke(async () => { await work(); return true; });
+    public Task<T> Invoke<T>(Func<T> work) => Invoke(() => Task.FromResult(work()));
+    public Task Invoke(Action work) => Invoke(() => { work(); return true; });
+
+    IDispatcher? IDispatcherProvider.GetForCurrentThread() => _dispatcher;
+
+    sealed class UiDispatcher(UiThread ui) : IDispatcher
+    {
+        public bool IsDispatchRequired => !ui.IsCurrent;
+
+        public bool Dispatch(Action action)
+        {
+            ui.Post(_ => action(), null);
+            return true;
+        }
+
+        public bool DispatchDelayed(TimeSpan delay, Action action)
+        {
+            Task.Delay(delay).ContinueWith(_ => Dispatch(action));
+            return true;
+        }
+
+        public IDispatcherTimer CreateTimer() => new UiTimer(this);
+    }
+
+    sealed class UiTimer(UiDispatcher dispatcher) : IDispatcherTimer
+    {
+        Timer? _timer;
+
+        public TimeSpan Interval { get; set; }
+        public bool IsRepeating { get; set; } = true;
+        public bool IsRunning => _timer != null;
+        public event EventHandler? Tick;
+
+        public void Start()
+        {
+            Stop();
+            _timer = new Timer(_ => dispatcher.Dispatch(OnTick), null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+        }
+
+        public void Stop()
+        {
+            _timer?.Dispose();
+            _timer = null;
+        }
+
+        void OnTick()
+        {
+            if (_timer == null) return;
+            if (!IsRepeating) Stop();
+            Tick?.Invoke(this, EventArgs.Empty);
+        }
+    }
+}
