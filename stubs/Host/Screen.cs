@@ -72,7 +72,8 @@ public static class Screen
         {
             case Label label:
                 var text = label.FormattedText?.ToString() ?? label.Text;
-                if (!string.IsNullOrWhiteSpace(text)) Add(text, text);
+                // A text inside a tap target (a custom control's symbol or header) shows as a button.
+                if (!string.IsNullOrWhiteSpace(text)) Add(text, SelfAndAncestors(label).Any(TapTarget) ? $"[{text}]" : text);
                 return;
             case Button button:
                 Add(button.Text, $"[{button.Text}]");
