@@ -1,6 +1,8 @@
 // Stands in for the phone's window: a window handler without a platform view whose MauiContext
-// serves the app's elements what they look up through it, animations ticking on the UI thread.
+// serves the app's elements what they look up through it, animations ticking on the UI thread;
+// and the display's named font sizes (Android's sizes in sp).
 using Microsoft.Maui.Animations;
+using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Handlers;
 
 namespace Caldelor.Host;
@@ -42,4 +44,21 @@ sealed class HeadlessWindowHandler : WindowHandler
             _timer = null;
         }
     }
+}
+
+#pragma warning disable CS0612 // NamedSize is obsolete, yet XAML font sizes such as "Small" still go through it
+sealed class AndroidFontSizes : IFontNamedSizeService
+{
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
+    {
+        NamedSize.Micro => 10,
+        NamedSize.Small => 14,
+        NamedSize.Medium => 17,
+        NamedSize.Large => 22,
+        NamedSize.Body or NamedSize.Subtitle => 16,
+        NamedSize.Caption => 12,
+        NamedSize.Title => 24,
+        NamedSize.Header => 96,
+        _ => 14,
+    };
 }

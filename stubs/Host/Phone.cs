@@ -14,6 +14,7 @@ using Microsoft.Maui.Storage;
 using SkiaSharp;
 using SkiaSharp.Views.Maui.Controls;
 using Caldelor.Presentation.Mobile;
+using Caldelor.Presentation.Mobile.Platforms.Android;
 
 namespace Caldelor.Host;
 
@@ -67,6 +68,7 @@ public sealed class Phone
         CallInternal(typeof(Browser), "SetDefault", browser);
         CallInternal(typeof(Launcher), "SetDefault", browser);
         PermissionPatch.Apply();
+        DependencyService.RegisterSingleton<Microsoft.Maui.Controls.Internals.IFontNamedSizeService>(new AndroidFontSizes());
 
         AudioRecord.SourceWavPath = options.MicWav;
         FirebaseRemoteConfig.SourceJsonPath = options.RemoteConfigJson;
@@ -134,10 +136,11 @@ public sealed class Phone
     {
         Directory.CreateDirectory(folder);
         var saved = new List<string>();
+        var page = Screen.TopPage(Window!).GetType().Name;
         foreach (var canvas in Screen.Canvases(Window!).OfType<SKCanvasView>())
         {
             if (canvas.LastImage is not { } image) continue;
-            var file = Path.Combine(folder, $"{saved.Count + 1}-{canvas.GetType().Name}.png");
+            var file = Path.Combine(folder, $"{page}-{saved.Count + 1}.png");
             using var png = image.Encode(SKEncodedImageFormat.Png, 100);
             File.WriteAllBytes(file, png.ToArray());
             saved.Add(file);
