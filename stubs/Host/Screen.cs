@@ -92,7 +92,15 @@ public static class Screen
                 Add("", toggle.IsToggled ? "[on]" : "[off]");
                 return;
             case Slider slider:
-                Add("", $"<slider {slider.Value:0.##} of {slider.Minimum:0.##}..{slider.Maximum:0.##}>");
+                Add("slider", $"<slider {slider.Value:0.##} of {slider.Minimum:0.##}..{slider.Maximum:0.##}>");
+                return;
+            case Picker picker:
+                var choices = Enumerable.Range(0, picker.Items.Count).Select(i => picker.Items[i]);
+                Add(picker.Title, $"<{picker.Title}: {(picker.SelectedIndex >= 0 ? picker.Items[picker.SelectedIndex] : "")} ▾ {string.Join(" | ", choices)}>");
+                return;
+            case ImageButton image:
+                var name = (image.Source as FileImageSource)?.File ?? "image";
+                Add(name, $"[{name}]");
                 return;
             case ProgressBar bar:
                 Add("", $"<progress {bar.Progress:P0}>");
@@ -128,13 +136,13 @@ public static class Screen
     static bool TapTarget(Element element) => CommandOf(element) != null
         || element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().Any();
 
-    /// <summary>The visible element whose text is the given one (else the first that contains it).</summary>
-    static Item? Find(Page page, string text, bool exact = false)
+    /// <summary>The visible elements whose text is the given one, then those that contain it.</summary>
+    static IEnumerable<Item> Find(Page page, string text, bool exact = false)
     {
         var items = Items(page);
         text = OneLine(text);
-        return items.FirstOrDefault(i => string.Equals(i.Text, text, StringComparison.OrdinalIgnoreCase))
-            ?? (exact ? null : items.FirstOrDefault(i => i.Text.Contains(text, StringComparison.OrdinalIgnoreCase)));
+        var same = items.Where(i => string.Equals(i.Text, text, StringComparison.OrdinalIgnoreCase));
+        return exact ? same : same.Concat(items.Where(i => i.Text.Contains(text, StringComparison.OrdinalIgnoreCase)));
     }
 
     // The tap a platform gesture handler would report (TapGestureRecognizer.SendTapped is internal).
@@ -146,19 +154,26 @@ public static class Screen
         for (; element != null && element is not Page; element = element.Parent) yield return element;
     }
 
-    /// <summary>Taps the element showing the text: a tab by its title, a button, a link span, or whatever tap target holds the text.</summary>
+    /// <summary>Taps the element showing the text: a button, a link span, a tap target holding the text, or a tab by its title.</summary>
     public static string Tap(Window window, string text)
     {
         var page = TopPage(window);
-        var item = Find(page, text, exact: true);
-        for (Element? up = page; item == null && up != null; up = up.Parent)
+        foreach (var item in Find(page, text, exact: true))
+            if (TryTap(item, text) is { } tapped) return tapped;
+        for (Element? up = page; up != null; up = up.Parent)
             if (up.Parent is TabbedPage tabs
                 && tabs.Children.FirstOrDefault(p => string.Equals(Title(p), text, StringComparison.OrdinalIgnoreCase)) is { } tab)
             {
                 tabs.CurrentPage = tab;
                 return $"selected tab {Title(tab)}";
             }
-        item ??= Find(page, text) ?? throw new InvalidOperationException($"nothing visible shows '{text}'");
+        foreach (var item in Find(page, text))
+            if (TryTap(item, text) is { } tapped) return tapped;
+        throw new InvalidOperationException($"nothing tappable shows '{text}'");
+    }
+
+    static string? TryTap(Item item, string text)
+    {
         if (item.Element is Label { FormattedText: { } formatted } label)
             foreach (var span in formatted.Spans.Where(s => s.Text?.Contains(text, StringComparison.OrdinalIgnoreCase) == true))
                 foreach (var tap in span.GestureRecognizers.OfType<TapGestureRecognizer>())
@@ -171,9 +186,9 @@ public static class Screen
         {
             switch (element)
             {
-                case Button button:
-                    ((IButton)button).Clicked();
-                    return $"tapped [{button.Text}]";
+                case IButton button:
+                    button.Clicked();
+                    return $"tapped [{item.Text}]";
                 case RadioButton radio:
                     radio.IsChecked = true;
                     return $"chose '{item.Text}'";
@@ -184,7 +199,7 @@ public static class Screen
             if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is { Count: > 0 } taps)
             {
                 foreach (var tap in taps) SendTapped(tap, view);
-                return $"tapped '{item.Text}'";
+                return $"tapped [{item.Text}]";
             }
             if (CommandOf(element) is { } command)
             {
@@ -194,19 +209,35 @@ public static class Screen
                 return $"tapped [{item.Text}]";
             }
         }
-        throw new InvalidOperationException($"'{text}' is not tappable");
+        return null;
     }
 
-    /// <summary>Types into the entry whose placeholder or text matches, then completes it (the keyboard's done key).</summary>
+    /// <summary>
+    /// Types into the entry whose placeholder or text matches and completes it (the keyboard's done key);
+    /// or picks the choice of a picker by its title, or sets the slider ("slider").
+    /// </summary>
     public static string Type(Window window, string target, string value)
     {
         var page = TopPage(window);
-        var input = Items(page).Select(i => i.Element).OfType<InputView>()
-            .FirstOrDefault(i => Matches((i as Entry)?.Placeholder ?? (i as Editor)?.Placeholder, target) || Matches(i.Text, target))
-            ?? throw new InvalidOperationException($"no visible entry shows '{target}'");
-        input.Text = value;
-        if (input is Entry entry) ((IEntry)entry).Completed();
-        return $"typed '{value}'";
+        foreach (var item in Items(page))
+        {
+            switch (item.Element)
+            {
+                case InputView input when Matches((input as Entry)?.Placeholder ?? (input as Editor)?.Placeholder, target) || Matches(input.Text, target):
+                    input.Text = value;
+                    if (input is Entry entry) ((IEntry)entry).Completed();
+                    return $"typed '{value}'";
+                case Picker picker when Matches(picker.Title, target):
+                    var index = picker.Items.IndexOf(picker.Items.FirstOrDefault(i => Matches(i, value)) ?? "");
+                    if (index < 0) throw new InvalidOperationException($"'{picker.Title}' offers no '{value}'");
+                    picker.SelectedIndex = index;
+                    return $"picked '{picker.Items[index]}'";
+                case Slider slider when Matches(item.Text, target):
+                    slider.Value = double.Parse(value, System.Globalization.CultureInfo.InvariantCulture);
+                    return $"slid to {slider.Value}";
+            }
+        }
+        throw new InvalidOperationException($"no visible entry, picker or slider shows '{target}'");
     }
 
     static bool Matches(string? text, string wanted) => text != null && OneLine(text).Contains(OneLine(wanted), StringComparison.OrdinalIgnoreCase);
@@ -215,7 +246,7 @@ public static class Screen
     public static string Check(Window window, string text)
     {
         var page = TopPage(window);
-        var item = Find(page, text) ?? throw new InvalidOperationException($"nothing visible shows '{text}'");
+        var item = Find(page, text).FirstOrDefault() ?? throw new InvalidOperationException($"nothing visible shows '{text}'");
         foreach (var element in SelfAndAncestors(item.Element))
         {
             var near = Items(element).Select(i => i.Element).FirstOrDefault(e => e is CheckBox or Switch or RadioButton);
