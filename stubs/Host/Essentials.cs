@@ -1,7 +1,6 @@
 // Stands in for the phone's Essentials implementations (Preferences, SecureStorage, FileSystem,
-// DeviceInfo, Connectivity, Geolocation, Browser, Launcher); the Phone class installs them.
+// DeviceInfo, Connectivity, Geolocation, Browser, Launcher); Phone.Install installs them.
 using System.Globalization;
-using System.Runtime.InteropServices;
 using System.Text.Json;
 using Microsoft.Maui.ApplicationModel;
 using Microsoft.Maui.Devices;
@@ -11,30 +10,26 @@ using Microsoft.Maui.Storage;
 
 namespace Caldelor.Host;
 
-/// <summary>A JSON file of string values, grouped by shared name; written on every change.</summary>
+/// <summary>A JSON file of string values by group (shared name) and key; written on every change.</summary>
 sealed class JsonStore(string path)
 {
     readonly Dictionary<string, Dictionary<string, string>> _groups =
         File.Exists(path) ? JsonSerializer.Deserialize<Dictionary<string, Dictionary<string, string>>>(File.ReadAllText(path))! : new();
 
-    public string? Get(string group, string key)
+    public string? Get(string? group, string key)
     {
-        lock (_groups) return _groups.TryGetValue(group, out var g) && g.TryGetValue(key, out var v) ? v : null;
+        lock (_groups) return _groups.GetValueOrDefault(group ?? "")?.GetValueOrDefault(key);
     }
 
-    public void Set(string group, string key, string? value)
+    public void Set(string? group, string? key, string? value)
     {
         lock (_groups)
         {
-            if (!_groups.TryGetValue(group, out var g)) _groups[group] = g = new();
-            if (value == null) g.Remove(key); else g[key] = value;
+            if (key == null) _groups.Remove(group ?? "");
+            else if (value == null) _groups.GetValueOrDefault(group ?? "")?.Remove(key);
+            else (_groups.TryGetValue(group ?? "", out var g) ? g : _groups[group ?? ""] = new())[key] = value;
             File.WriteAllText(path, JsonSerializer.Serialize(_groups));
         }
-    }
-
-    public void Clear(string group)
-    {
-        lock (_groups) { _groups.Remove(group); File.WriteAllText(path, JsonSerializer.Serialize(_groups)); }
     }
 }
 
@@ -43,23 +38,16 @@ sealed class FilePreferences(string folder) : IPreferences
     readonly JsonStore _store = new(Path.Combine(folder, "preferences.json"));
     static readonly CultureInfo Inv = CultureInfo.InvariantCulture;
 
-    public bool ContainsKey(string key, string? sharedName) => _store.Get(sharedName ?? "", key) != null;
-    public void Remove(string key, string? sharedName) => _store.Set(sharedName ?? "", key, null);
-    public void Clear(string? sharedName) => _store.Clear(sharedName ?? "");
+    public bool ContainsKey(string key, string? sharedName) => _store.Get(sharedName, key) != null;
+    public void Remove(string key, string? sharedName) => _store.Set(sharedName, key, null);
+    public void Clear(string? sharedName) => _store.Set(sharedName, null, null);
 
-    public void Set<T>(string key, T value, string? sharedName) => _store.Set(sharedName ?? "", key, value switch
-    {
-        null => null,
-        DateTime d => d.ToString("o", Inv),
-        DateTimeOffset d => d.ToString("o", Inv),
-        IConvertible c => c.ToString(Inv),
-        _ => throw new NotSupportedException($"Preferences cannot store {typeof(T).Name}"),
-    });
+    public void Set<T>(string key, T value, string? sharedName) =>
+        _store.Set(sharedName, key, value is DateTime or DateTimeOffset ? ((IFormattable)value).ToString("o", Inv) : (value as IConvertible)?.ToString(Inv));
 
     public T Get<T>(string key, T defaultValue, string? sharedName)
     {
-        var text = _store.Get(sharedName ?? "", key);
-        if (text == null) return defaultValue;
+        if (_store.Get(sharedName, key) is not { } text) return defaultValue;
         var type = Nullable.GetUnderlyingType(typeof(T)) ?? typeof(T);
         if (type == typeof(DateTime)) return (T)(object)DateTime.Parse(text, Inv, DateTimeStyles.RoundtripKind);
         if (type == typeof(DateTimeOffset)) return (T)(object)DateTimeOffset.Parse(text, Inv);
@@ -71,17 +59,10 @@ sealed class FileSecureStorage(string folder) : ISecureStorage
 {
     readonly JsonStore _store = new(Path.Combine(folder, "securestorage.json"));
 
-    public Task<string?> GetAsync(string key) => Task.FromResult(_store.Get("", key));
-    public Task SetAsync(string key, string value) { _store.Set("", key, value); return Task.CompletedTask; }
-
-    public bool Remove(string key)
-    {
-        var had = _store.Get("", key) != null;
-        _store.Set("", key, null);
-        return had;
-    }
-
-    public void RemoveAll() => _store.Clear("");
+    public Task<string?> GetAsync(string key) => Task.FromResult(_store.Get(null, key));
+    public Task SetAsync(string key, string value) { _store.Set(null, key, value); return Task.CompletedTask; }
+    public bool Remove(string key) { var had = _store.Get(null, key) != null; _store.Set(null, key, null); return had; }
+    public void RemoveAll() => _store.Set(null, null, null);
 }
 
 sealed class FolderFileSystem(string folder) : IFileSystem
@@ -90,25 +71,21 @@ sealed class FolderFileSystem(string folder) : IFileSystem
     public string CacheDirectory { get; } = Directory.CreateDirectory(Path.Combine(folder, "cache")).FullName;
 
     // The app package is the app's build output folder.
-    public Task<Stream> OpenAppPackageFileAsync(string filename) =>
-        Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
-
-    public Task<bool> AppPackageFileExistsAsync(string filename) =>
-        Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
+    public Task<Stream> OpenAppPackageFileAsync(string filename) => Task.FromResult<Stream>(File.OpenRead(Path.Combine(AppContext.BaseDirectory, filename)));
+    public Task<bool> AppPackageFileExistsAsync(string filename) => Task.FromResult(File.Exists(Path.Combine(AppContext.BaseDirectory, filename)));
 }
 
-/// <summary>This machine, presented as the Android phone the app expects.</summary>
+/// <summary>This machine, presented as the (virtual) Android phone the app expects.</summary>
 sealed class HostDeviceInfo : IDeviceInfo
 {
     public string Model => "Headless host";
     public string Manufacturer => "Caldelor host stand-in";
     public string Name => Environment.MachineName;
-    public string VersionString => Environment.OSVersion.Version.ToString();
+    public string VersionString => Version.ToString();
     public Version Version => Environment.OSVersion.Version;
     public DevicePlatform Platform => DevicePlatform.Android;
     public DeviceIdiom Idiom => DeviceIdiom.Phone;
     public DeviceType DeviceType => DeviceType.Virtual;
-    public override string ToString() => RuntimeInformation.OSDescription;
 }
 
 /// <summary>Online or offline as the host is told; a switch raises ConnectivityChanged on the UI thread.</summary>
@@ -147,9 +124,7 @@ sealed class FixedGeolocation(Location? location) : IGeolocation
 
     Location? Fix() => location == null ? null : new Location(location.Latitude, location.Longitude, DateTimeOffset.UtcNow) { Accuracy = 10 };
 
-    public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) =>
-        throw new NotSupportedException("The host stand-in gives single fixes only.");
-
+    public Task<bool> StartListeningForegroundAsync(GeolocationListeningRequest request) => throw new NotSupportedException("The host gives single fixes only.");
     public void StopListeningForeground() { }
 }
 

@@ -9,6 +9,8 @@ namespace Caldelor.Host;
 
 sealed class HeadlessWindowHandler : WindowHandler
 {
+    public HeadlessWindowHandler(IMauiContext context) => SetMauiContext(context);
+
     protected override object CreatePlatformElement() => new object();
 
     public static MauiContext Context(IServiceProvider services, UiThread ui) =>
@@ -32,7 +34,7 @@ sealed class HeadlessWindowHandler : WindowHandler
 
         public void Start()
         {
-            _timer = ui.Dispatcher.CreateTimer();
+            _timer = ui.CreateTimer();
             _timer.Interval = TimeSpan.FromMilliseconds(1000.0 / MaxFps);
             _timer.Tick += (_, _) => Fire?.Invoke();
             _timer.Start();

@@ -9,7 +9,6 @@ using Microsoft.Maui.Devices;
 using Microsoft.Maui.Devices.Sensors;
 using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.LifecycleEvents;
-using Microsoft.Maui.Networking;
 using Microsoft.Maui.Storage;
 using SkiaSharp;
 using SkiaSharp.Views.Maui.Controls;
@@ -57,7 +56,7 @@ public sealed class Phone
         var phone = Current = new Phone(options, _ui);
 
         DispatcherProvider.SetCurrent(_ui);
-        CallInternal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => _ui.IsCurrent), (Action<Action>)(a => _ui.Dispatcher.Dispatch(a)));
+        CallInternal(typeof(MainThread), "SetCustomImplementation", (Func<bool>)(() => _ui.IsCurrent), (Action<Action>)(a => _ui.Dispatch(a)));
         CallInternal(typeof(Preferences), "SetDefault", new FilePreferences(folder));
         CallInternal(typeof(SecureStorage), "SetDefault", new FileSecureStorage(folder));
         CallInternal(typeof(FileSystem), "SetCurrent", new FolderFileSystem(folder));
@@ -91,9 +90,7 @@ public sealed class Phone
 
         var context = HeadlessWindowHandler.Context(platform.Services, Ui);
         Window = (Window)((IApplication)App).CreateWindow(new ActivationState(context));
-        var handler = new HeadlessWindowHandler();
-        handler.SetMauiContext(context);
-        Window.Handler = handler;
+        Window.Handler = new HeadlessWindowHandler(context);
         ((IWindow)Window).Created();
         ((IWindow)Window).Activated();
         return App;

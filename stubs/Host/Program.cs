@@ -4,7 +4,6 @@ using System.Globalization;
 using Microsoft.Maui.Devices.Sensors;
 using Caldelor.Host;
 
-var inv = CultureInfo.InvariantCulture;
 var options = new PhoneOptions();
 for (var i = 0; i < args.Length; i++)
 {
@@ -15,8 +14,8 @@ for (var i = 0; i < args.Length; i++)
         case "--remote-config": options.RemoteConfigJson = Path.GetFullPath(args[++i]); break;
         case "--deny-permissions": options.DenyPermissions = true; break;
         case "--location":
-            var latLon = args[++i].Split(',');
-            options.Location = new Location(double.Parse(latLon[0], inv), double.Parse(latLon[1], inv));
+            var latLon = args[++i].Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
+            options.Location = new Location(latLon[0], latLon[1]);
             break;
         default:
             Console.Error.WriteLine("usage: Host [--data <folder>] [--mic <wav>] [--location lat,lon] [--remote-config <json>] [--deny-permissions]");
@@ -27,37 +26,35 @@ for (var i = 0; i < args.Length; i++)
 var phone = Phone.Install(options);
 await phone.Start();
 await Show();
-
-while (Console.ReadLine() is { } line)
+while (Console.ReadLine()?.Trim() is { } line)
 {
-    line = line.Trim();
     if (line.Length == 0 || line.StartsWith('#')) continue;
-    var space = line.IndexOf(' ');
-    var (verb, rest) = space < 0 ? (line, "") : (line[..space], line[(space + 1)..].Trim());
+    var verb = line.Split(' ')[0];
+    var rest = line[verb.Length..].Trim();
     Console.WriteLine($"> {line}");
     try
     {
+        var window = phone.Window!;
         switch (verb)
         {
-            case "tap": Console.WriteLine(await phone.Ui.Invoke(() => Screen.Tap(phone.Window!, rest))); break;
-            case "check": Console.WriteLine(await phone.Ui.Invoke(() => Screen.Check(phone.Window!, rest))); break;
+            case "tap": Console.WriteLine(await phone.Ui.Invoke(() => Screen.Tap(window, rest))); break;
+            case "check": Console.WriteLine(await phone.Ui.Invoke(() => Screen.Check(window, rest))); break;
             case "type":
-                var eq = rest.IndexOf('=');
-                if (eq < 0) throw new FormatException("type <entry> = <value>");
-                Console.WriteLine(await phone.Ui.Invoke(() => Screen.Type(phone.Window!, rest[..eq].Trim(), rest[(eq + 1)..].Trim())));
+                var parts = rest.Split('=', 2);
+                if (parts.Length < 2) throw new FormatException("type <entry> = <value>");
+                Console.WriteLine(await phone.Ui.Invoke(() => Screen.Type(window, parts[0].Trim(), parts[1].Trim())));
                 break;
-            case "wait": await Task.Delay(TimeSpan.FromSeconds(double.Parse(rest, inv))); break;
+            case "wait": await Task.Delay(TimeSpan.FromSeconds(double.Parse(rest, CultureInfo.InvariantCulture))); break;
             case "back":
                 if (!await phone.Back()) Console.WriteLine("(back not handled: the phone would leave the app)");
                 break;
             case "pause": await phone.Pause(); break;
             case "resume": await phone.Resume(); break;
             case "push":
-                var bar = rest.Split('|', 2);
-                await phone.Push(bar[0].Trim(), bar.Length > 1 ? bar[1].Trim() : "");
+                var message = rest.Split('|', 2);
+                await phone.Push(message[0].Trim(), message.ElementAtOrDefault(1)?.Trim() ?? "");
                 break;
-            case "online": await phone.Connectivity.SetOnline(true); break;
-            case "offline": await phone.Connectivity.SetOnline(false); break;
+            case "online" or "offline": await phone.Connectivity.SetOnline(verb == "online"); break;
             case "snapshot":
                 foreach (var file in await phone.Snapshot(rest.Length > 0 ? rest : ".")) Console.WriteLine($"saved {file}");
                 break;
@@ -72,7 +69,7 @@ return 0;
 
 async Task Show()
 {
-    // What a tap set going (navigation, bindings) gets a moment to land before the screen is read.
+    // What a command set going (navigation, bindings) gets a moment to land before the screen is read.
     await Task.Delay(200);
     Console.WriteLine(await phone.Ui.Invoke(() => Screen.Render(phone.Window!)));
 }

@@ -5,45 +5,31 @@ using Microsoft.Maui.Dispatching;
 
 namespace Caldelor.Host;
 
-public sealed class UiThread : SynchronizationContext, IDispatcherProvider
+public sealed class UiThread : SynchronizationContext, IDispatcherProvider, IDispatcher
 {
     readonly BlockingCollection<Action> _queue = new();
     readonly Thread _thread;
-    readonly UiDispatcher _dispatcher;
 
     public UiThread()
     {
-        _dispatcher = new UiDispatcher(this);
         _thread = new Thread(Loop) { IsBackground = true, Name = "phone-ui" };
         _thread.Start();
     }
 
-    public IDispatcher Dispatcher => _dispatcher;
     public bool IsCurrent => Thread.CurrentThread == _thread;
 
     void Loop()
     {
         SetSynchronizationContext(this);
+        // An exception nothing catches would end the app on a phone; here it is logged and the loop
+        // goes on, so the screen can still be read.
         foreach (var work in _queue.GetConsumingEnumerable())
-        {
-            // An exception nothing catches would end the app on the phone; here it is logged and
-            // the loop goes on, so the screen can still be read.
-            try { work(); }
-            catch (Exception e) { Console.Error.WriteLine($"[crash] {e}"); }
-        }
+            try { work(); } catch (Exception e) { Console.Error.WriteLine($"[crash] {e}"); }
     }
 
     public override void Post(SendOrPostCallback d, object? state) => _queue.Add(() => d(state));
 
-    public override void Send(SendOrPostCallback d, object? state)
-    {
-        if (IsCurrent) d(state);
-        else Invoke(() => d(state)).GetAwaiter().GetResult();
-    }
-
-    public override SynchronizationContext CreateCopy() => this;
-
-    /// <summary>Runs the work on the UI thread and completes when it (and what it awaits) is done.</summary>
+    /// <summary>Runs the work on the UI thread; completes when it, and all it awaits, is done.</summary>
     public Task<T> Invoke<T>(Func<Task<T>> work)
     {
         var done = new TaskCompletionSource<T>(TaskCreationOptions.RunContinuationsAsynchronously);
@@ -59,28 +45,25 @@ public sealed class UiThread : SynchronizationContext, IDispatcherProvider
     public Task<T> Invoke<T>(Func<T> work) => Invoke(() => Task.FromResult(work()));
     public Task Invoke(Action work) => Invoke(() => { work(); return true; });
 
-    IDispatcher? IDispatcherProvider.GetForCurrentThread() => _dispatcher;
+    IDispatcher? IDispatcherProvider.GetForCurrentThread() => this;
 
-    sealed class UiDispatcher(UiThread ui) : IDispatcher
+    public bool IsDispatchRequired => !IsCurrent;
+
+    public bool Dispatch(Action action)
     {
-        public bool IsDispatchRequired => !ui.IsCurrent;
-
-        public bool Dispatch(Action action)
-        {
-            ui.Post(_ => action(), null);
-            return true;
-        }
-
-        public bool DispatchDelayed(TimeSpan delay, Action action)
-        {
-            Task.Delay(delay).ContinueWith(_ => Dispatch(action));
-            return true;
-        }
-
-        public IDispatcherTimer CreateTimer() => new UiTimer(this);
+        Post(_ => action(), null);
+        return true;
     }
 
-    sealed class UiTimer(UiDispatcher dispatcher) : IDispatcherTimer
+    public bool DispatchDelayed(TimeSpan delay, Action action)
+    {
+        Task.Delay(delay).ContinueWith(_ => Dispatch(action));
+        return true;
+    }
+
+    public IDispatcherTimer CreateTimer() => new UiTimer(this);
+
+    sealed class UiTimer(UiThread ui) : IDispatcherTimer
     {
         Timer? _timer;
 
@@ -92,7 +75,7 @@ public sealed class UiThread : SynchronizationContext, IDispatcherProvider
         public void Start()
         {
             Stop();
-            _timer = new Timer(_ => dispatcher.Dispatch(OnTick), null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
+            _timer = new Timer(_ => ui.Dispatch(OnTick), null, Interval, IsRepeating ? Interval : Timeout.InfiniteTimeSpan);
         }
 
         public void Stop()
