@@ -33,6 +33,15 @@ namespace Caldelor.Business.Mobile.ViewModels
 
         private Measurement? _savedMeasurement;
 
+        /// <summary>
+        /// The last saved (and possibly uploaded) measurement, whose acoustics the page shows.
+        /// </summary>
+        public Measurement? SavedMeasurement
+        {
+            get => _savedMeasurement;
+            private set => SetProperty(ref _savedMeasurement, value);
+        }
+
         // UI Bindable Properties
         public bool IsRecording => _audioRecorder.IsRecording;
         public bool HasRecording => _audioRecorder.HasRecording;
@@ -156,10 +165,11 @@ namespace Caldelor.Business.Mobile.ViewModels
                     LAFmax = fastRunningLeqValues.Max(),
                     LAFmin = fastRunningLeqValues.Min(),
                 },
-                Coordinates = coordinates
+                Coordinates = coordinates,
+                DeviceInfo = _deviceInfoService.GetDeviceInfo()
             };
 
-            _savedMeasurement = await _measurementService.Save(measurement);
+            SavedMeasurement = await _measurementService.Save(measurement);
         }
 
         public async Task UploadMeasurement()
@@ -174,6 +184,7 @@ namespace Caldelor.Business.Mobile.ViewModels
             // sent, so the recording upload gets the measurement as the upload returned it.
             _savedMeasurement = await _measurementService.Upload(_savedMeasurement);
             await _measurementService.UploadRecording(_savedMeasurement);
+            OnPropertyChanged(nameof(SavedMeasurement));
 
             Console.WriteLine($"{_savedMeasurement.LocalId} {_savedMeasurement.CloudId}");
         }

@@ -295,6 +295,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Calibration
                 };
             }
             
+            _analyticsService.TrackEvent(new Events.CalibrationCompletedEvent());
             CalibrationFinished?.Invoke(this, null);
         }
     }

@@ -9,6 +9,7 @@ using Caldelor.Business.Mobile.Services.Surveys;
 using Caldelor.Business.Mobile.ViewModels.Controls;
 using Caldelor.Business.Mobile.Services.Acoustics;
 using Caldelor.Business.Mobile.Services.Location;
+using Caldelor.Business.Mobile.Services.DeviceInfo;
 using Caldelor.Business.Mobile.Settings;
 using Caldelor.Business.Mobile.Data.Models.Survey;
 using Caldelor.Business.Mobile.Data.Models;
@@ -24,6 +25,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
         private readonly MeasurementService _measurementService;
         private readonly ILocationService _locationService;
         private readonly IMeasurementSyncService _measurementSyncService;
+        private readonly IDeviceInfoService _deviceInfoService;
         private Task<Coordinates>? _currentCoordinatesTask;
         
         [ObservableProperty]
@@ -83,7 +85,8 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
             MeasurementService measurementService,
             RecorderControlViewModel recorderViewModel,
             ILocationService locationService,
-            IMeasurementSyncService measurementSyncService)
+            IMeasurementSyncService measurementSyncService,
+            IDeviceInfoService deviceInfoService)
         {
             _settings = settings;
             _analyticsService = analyticsService;
@@ -92,6 +95,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
             _measurementService = measurementService;
             _locationService = locationService;
             _measurementSyncService = measurementSyncService;
+            _deviceInfoService = deviceInfoService;
 
             _recorderViewModel = recorderViewModel;
             // Removing before adding keeps this instance subscribed at most once to the recorder's
@@ -243,7 +247,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
             QuestionAnswered?.Invoke(this, EventArgs.Empty);
         }
 
-        private void UpdateProperties()
+        public void UpdateProperties()
         {
             // Back is visible by default. Only the feedback step hides it.
             ShowBackButton = true;
@@ -300,7 +304,8 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
                 MicrophoneCalibrationOffset = _settings.CalibrationSettings?.MicrophoneOffset ?? 0,
                 Acoustics = _acousticsService.GetAcoustics(RecorderViewModel.Recording!),
                 Survey = completedSurvey,
-                Coordinates = coordinates
+                Coordinates = coordinates,
+                DeviceInfo = _deviceInfoService.GetDeviceInfo()
             };
             // The measurement is stored locally before any upload is attempted.
             await _measurementService.Save(measurement);

@@ -57,15 +57,15 @@ public partial class MosartResultPage : BaseContentPage<SurveyViewModel>
 	{
 		switch (ViewModel.State)
 		{
-			case SurveyState.RestartRequested:
+			case SurveyState.Start:
 				await Navigation.PopAsync();
 				break;
-			case SurveyState.SoundScapeResultReady:
+			case SurveyState.Result:
 				ShowSoundScapeResult();
 				break;
 			// Pushes a new page on each such change, so this state must be raised only once per
 			// continue.
-			case SurveyState.SoundQuestionsQuestReady:
+			case SurveyState.Feedback:
 				await Navigation.PushAsync(new SoundSurveyPage());
 				break;
 		}
@@ -76,22 +76,22 @@ public partial class MosartResultPage : BaseContentPage<SurveyViewModel>
 		// Any other value leaves the image and labels unchanged.
 		switch (ViewModel.SoundScapeProfileResult)
 		{
-			case SoundScapeProfileQuadrant.LivelyPresent:
+			case SoundScapeProfileQuadrant.Lively:
 				SoundScapeTitleLabel.Text = Localization.Lively_Title;
 				SoundScapeDescriptionLabel.Text = Localization.Lively_Description;
 				SoundScapeImage.Source = "soundscape_lively.png";
 				break;
-			case SoundScapeProfileQuadrant.CalmPresent:
+			case SoundScapeProfileQuadrant.Calm:
 				SoundScapeTitleLabel.Text = Localization.Calm_Title;
 				SoundScapeDescriptionLabel.Text = Localization.Calm_Description;
 				SoundScapeImage.Source = "soundscape_calm.png";
 				break;
-			case SoundScapeProfileQuadrant.CalmAbsent:
+			case SoundScapeProfileQuadrant.Boring:
 				SoundScapeTitleLabel.Text = Localization.Boring_Title;
 				SoundScapeDescriptionLabel.Text = Localization.Boring_Description;
 				SoundScapeImage.Source = "soundscape_boring.png";
 				break;
-			case SoundScapeProfileQuadrant.LivelyAbsent:
+			case SoundScapeProfileQuadrant.Chaotic:
 				SoundScapeTitleLabel.Text = Localization.Chaotic_Title;
 				SoundScapeDescriptionLabel.Text = Localization.Chaotic_Description;
 				SoundScapeImage.Source = "soundscape_chaotic.png";

@@ -2,9 +2,11 @@ using System;
 using System.Collections.Generic;
 using System.Linq;
 using Caldelor.Business.Mobile.Enums;
-using Caldelor.Business.Mobile.Models;
+using Caldelor.Business.Mobile.Data.Models;
 using Caldelor.Business.Mobile.ViewModels.Surveys;
 using Caldelor.Presentation.Mobile.Controls;
+using Caldelor.Presentation.Mobile.Extensions;
+using Caldelor.Presentation.Mobile.Helpers;
 using CommunityToolkit.Maui.Core.Extensions;
 using Microsoft.Extensions.DependencyInjection;
 using Microsoft.Maui;
@@ -28,59 +30,53 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     protected override void OnBindingContextChanged()
     {
         // When no view model has been assigned yet, the page resolves one from the root service
-        // provider. If that fails for any reason, including a missing provider, it falls back to a
-        // parameterless SurveyViewModel so the page always has a binding context.
+        // provider. If that fails for any reason, including a missing provider, the page stays
+        // without a binding context.
         base.OnBindingContextChanged();
 
         if (ViewModel == null)
         {
             try
             {
-                if (AppData.RootServiceProvider == null)
+                if (ServiceHelper.Services == null)
                 {
                     throw new InvalidOperationException("RootServiceProvider not initialized");
                 }
 
-                ViewModel = AppData.RootServiceProvider.GetRequiredService<SurveyViewModel>();
+                ViewModel = ServiceHelper.Services.GetRequiredService<SurveyViewModel>();
                 BindingContext = ViewModel;
             }
             catch
             {
-                ViewModel = new SurveyViewModel();
-                BindingContext = ViewModel;
             }
         }
 
         if (ViewModel != null)
         {
-            // The view model triggers page animations through these delegates. They must be
-            // assigned before any question transition is requested.
-            ViewModel.NextQuestionAnimationAction = AnimateNextQuestion;
-            ViewModel.FinalMeasurementAnimationAction = AnimateToMeasurement;
             ViewModel.PropertyChanged += ViewModelPropertyChanged;
             // The question is built inside the animation, so the container is reset right
             // afterwards to be fully visible and unshifted.
             AnimateQuestionCreation();
             // Ensure initial state after animation
-            if (AnimationContainer != null)
+            if (Question != null)
             {
-                AnimationContainer.TranslationX = 0;
-                AnimationContainer.Opacity = 1;
+                Question.TranslationX = 0;
+                Question.Opacity = 1;
             }
         }
 
-        if (FinalButton != null && ViewModel != null)
+        if (FinishButton != null && ViewModel != null)
         {
-            // Ensure CanSkip gets proper value by trying FinalButton first, then fallback to ViewModel
-            var buttonIsVisible = FinalButton.IsVisible;
+            // Ensure CanSkip gets proper value by trying FinishButton first, then fallback to ViewModel
+            var buttonIsVisible = FinishButton.IsVisible;
             // Skipping is allowed when either the final button is visible or the view model says
             // it should be. The final-question flag needs both to be true.
             ViewModel.CanSkip = buttonIsVisible || ViewModel.ShowFinalButton;
-            ViewModel.IsFinalQuestion = buttonIsVisible && ViewModel.ShowFinalButton;
+            ViewModel.ShowFinalButton = buttonIsVisible && ViewModel.ShowFinalButton;
             
                      
             // Force ViewModel to recalculate visibility properties
-            ViewModel.RefreshQuestionState();
+            ViewModel.UpdateProperties();
         }
     }
 
@@ -225,14 +221,14 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     {
         var sliderLayout = CreateLikertItemLayout();
 
-        var percentage = CreateLabelText(ViewModel.CurrentSurvey.CurrentQuestion.MinLabel + " - " +
-                                         ViewModel.CurrentSurvey.CurrentQuestion.MaxLabel);
+        var percentage = CreateLabelText(ViewModel.CurrentSurvey.CurrentQuestion.Options[0] + " - " +
+                                         ViewModel.CurrentSurvey.CurrentQuestion.Options[^1]);
 
         var slider = CreateSlider();
 
         slider.ValueChanged += (sender, finalValue) =>
         {
-            ViewModel.CurrentSurvey.Respond((float)finalValue);
+            ViewModel.CurrentSurvey.Respond((float)finalValue.NewValue);
             OnAnswerChanged();
         };
 
@@ -273,11 +269,11 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             ViewModel.ContinueCommand.Execute(null);
         };
 
-        var satisfactionPercentage1 = CreateSatisfactionButton("😡", SatisfactionRating.Poor, ratingSelected);
-        var satisfactionPercentage2 = CreateSatisfactionButton("🙁", SatisfactionRating.OK, ratingSelected);
+        var satisfactionPercentage1 = CreateSatisfactionButton("😡", SatisfactionRating.Very_Unsatisfied, ratingSelected);
+        var satisfactionPercentage2 = CreateSatisfactionButton("🙁", SatisfactionRating.Unsatisfied, ratingSelected);
         var satisfactionPercentage3 = CreateSatisfactionButton("😑", SatisfactionRating.Neutral, ratingSelected);
-        var satisfactionPercentage4 = CreateSatisfactionButton("🙂", SatisfactionRating.Good, ratingSelected);
-        var satisfactionPercentage5 = CreateSatisfactionButton("😀", SatisfactionRating.Awesome, ratingSelected);
+        var satisfactionPercentage4 = CreateSatisfactionButton("🙂", SatisfactionRating.Satisfied, ratingSelected);
+        var satisfactionPercentage5 = CreateSatisfactionButton("😀", SatisfactionRating.Very_Satisfied, ratingSelected);
 
         var firstRowLayout = CreateHorizontalLayout();
         firstRowLayout.Add(satisfactionPercentage1);

@@ -107,7 +107,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
                 VerticalOptions = LayoutOptions.Center
             };
             // Must match the TargetName used in both state setters.
-            nameScope.RegisterName("check", check);
+            ((INameScope)nameScope).RegisterName("check", check);
 
             IMarkupExtension fillVariant = new MarkupExtensions.ForVariant
             {

@@ -104,7 +104,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             }
         };
 
-        var progressBar = new AnimatedProgressBar
+        var progressBar = SurveyProgress = new AnimatedProgressBar
         {
             HorizontalOptions = LayoutOptions.StartAndExpand,
             Margin = new Thickness(0d, 0d, 0d, 30d)

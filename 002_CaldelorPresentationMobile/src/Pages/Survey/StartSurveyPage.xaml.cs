@@ -45,9 +45,9 @@ public partial class StartSurveyPage : BaseContentPage<SurveyViewModel>
         ViewModel.ContinueCompleted += HandleContinue;
         ViewModel.OnOpenUrl += HandleOpenUrl;
 
-        // The calibration prompt is limited to the Intro state, so returning to this page later
+        // The calibration prompt is limited to the Start state, so returning to this page later
         // does not show it again.
-        if (ViewModel.State == SurveyState.Intro)
+        if (ViewModel.State == SurveyState.Start)
         {
             this.ShowCalibrationPromptIfNeeded();
         }
@@ -66,8 +66,8 @@ public partial class StartSurveyPage : BaseContentPage<SurveyViewModel>
     private async void HandleContinue(object? sender, EventArgs e)
     {
         // ContinueCompleted alone is not enough; navigation happens only once the view model has
-        // left the Intro state.
-        if (ViewModel.State != SurveyState.Intro)
+        // left the Start state.
+        if (ViewModel.State != SurveyState.Start)
         {
             await Navigation.PushAsync(new SoundSurveyPage());
         }
