@@ -48,12 +48,9 @@ public class Settings : ObservableObject, ISettings
 
     public ColorMap ColorMap
     {
-        // The getter returns Jet whatever is stored, so a written value is never read back.
-        get => ColorMap.Jet;
+        get => (ColorMap)Preferences.Get(ColorMapKey, (int)ColorMap.Jet);
         set
         {
-            // Since the getter is fixed, only setting a value other than Jet is stored and raises
-            // a change.
             if (value != ColorMap)
             {
                 Preferences.Set(ColorMapKey, (int)value);
@@ -150,7 +147,7 @@ public class Settings : ObservableObject, ISettings
     {
         FrequencyScale = FrequencyScale.Linear;
         UpdateRate = UpdateRate.Slow;
-        ColorMap = ColorMap.Parula;
+        ColorMap = ColorMap.Jet;
         CalibrationSettings = null;
     }
 }

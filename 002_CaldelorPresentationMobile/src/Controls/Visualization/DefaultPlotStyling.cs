@@ -1,11 +1,9 @@
 using SkiaSharp;
 using Caldelor.Presentation.Mobile.Resources.Localization;
 using Visualization.Data;
-using Visualization.Data.Quantities;
+using static Visualization.Data.Quantities;
 using Visualization.Plot;
 using Visualization.Plot.Rendering;
-using Visualization.Plot.Labeling;
-using Visualization.Plot.Datasets;
 using SkiaSharp.Views.Maui;
 using Caldelor.Presentation.Mobile.Extensions;
 using Caldelor.Business.Mobile.Settings;

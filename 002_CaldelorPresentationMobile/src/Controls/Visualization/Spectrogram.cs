@@ -1,4 +1,5 @@
 using System.Drawing;
+using PointF = System.Drawing.PointF;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Extensions.DependencyInjection;
 using Caldelor.Business.Mobile.Enums;
@@ -29,7 +30,7 @@ public class Spectrogram : ContentView, IActivatableViewModel
         BindableProperty.Create(nameof(Seconds), typeof(float), typeof(Spectrogram), 1f, BindingMode.OneWay);
 
     public static readonly BindableProperty ColorMapProperty =
-        BindableProperty.Create(nameof(ColorMap), typeof(ColorMap), typeof(Spectrogram), ColorMap.Default, BindingMode.OneWay);
+        BindableProperty.Create(nameof(ColorMap), typeof(ColorMap), typeof(Spectrogram), ColorMap.Jet, BindingMode.OneWay);
 
     private WaterfallPlot _waterfallPlot;
 

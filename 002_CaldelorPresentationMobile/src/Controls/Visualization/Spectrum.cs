@@ -1,4 +1,5 @@
 using System.Drawing;
+using PointF = System.Drawing.PointF;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 using Caldelor.Business.Mobile.Enums;

@@ -2,7 +2,7 @@ using Android.OS;
 using Microsoft.Maui.ApplicationModel;
 using Firebase.Analytics;
 using Caldelor.Business.Mobile.Services.Analytics;
-using Caldelor.Business.Mobile.Services.Analytics.Events;
+using static Caldelor.Business.Mobile.Services.Analytics.Events;
 
 namespace Caldelor.Presentation.Mobile.Services.Analytics;
 
