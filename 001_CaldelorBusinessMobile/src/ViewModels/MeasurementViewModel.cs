@@ -165,8 +165,7 @@ namespace Caldelor.Business.Mobile.ViewModels
                     LAFmax = fastRunningLeqValues.Max(),
                     LAFmin = fastRunningLeqValues.Min(),
                 },
-                Coordinates = coordinates,
-                DeviceInfo = _deviceInfoService.GetDeviceInfo()
+                Coordinates = coordinates
             };
 
             SavedMeasurement = await _measurementService.Save(measurement);

@@ -9,7 +9,6 @@ using Caldelor.Business.Mobile.Services.Surveys;
 using Caldelor.Business.Mobile.ViewModels.Controls;
 using Caldelor.Business.Mobile.Services.Acoustics;
 using Caldelor.Business.Mobile.Services.Location;
-using Caldelor.Business.Mobile.Services.DeviceInfo;
 using Caldelor.Business.Mobile.Settings;
 using Caldelor.Business.Mobile.Data.Models.Survey;
 using Caldelor.Business.Mobile.Data.Models;
@@ -25,7 +24,6 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
         private readonly MeasurementService _measurementService;
         private readonly ILocationService _locationService;
         private readonly IMeasurementSyncService _measurementSyncService;
-        private readonly IDeviceInfoService _deviceInfoService;
         private Task<Coordinates>? _currentCoordinatesTask;
         
         [ObservableProperty]
@@ -85,8 +83,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
             MeasurementService measurementService,
             RecorderControlViewModel recorderViewModel,
             ILocationService locationService,
-            IMeasurementSyncService measurementSyncService,
-            IDeviceInfoService deviceInfoService)
+            IMeasurementSyncService measurementSyncService)
         {
             _settings = settings;
             _analyticsService = analyticsService;
@@ -95,7 +92,6 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
             _measurementService = measurementService;
             _locationService = locationService;
             _measurementSyncService = measurementSyncService;
-            _deviceInfoService = deviceInfoService;
 
             _recorderViewModel = recorderViewModel;
             // Removing before adding keeps this instance subscribed at most once to the recorder's
@@ -304,8 +300,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
                 MicrophoneCalibrationOffset = _settings.CalibrationSettings?.MicrophoneOffset ?? 0,
                 Acoustics = _acousticsService.GetAcoustics(RecorderViewModel.Recording!),
                 Survey = completedSurvey,
-                Coordinates = coordinates,
-                DeviceInfo = _deviceInfoService.GetDeviceInfo()
+                Coordinates = coordinates
             };
             // The measurement is stored locally before any upload is attempted.
             await _measurementService.Save(measurement);
