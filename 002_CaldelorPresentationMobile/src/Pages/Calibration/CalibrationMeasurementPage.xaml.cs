@@ -2,9 +2,7 @@ using CommunityToolkit.Maui.Views;
 using Caldelor.Business.Mobile.ViewModels.Calibration;
 using Caldelor.Presentation.Mobile.Controls;
 using Caldelor.Presentation.Mobile.Extensions;
-using Caldelor.Presentation.Mobile.Popups;
 using Caldelor.Presentation.Mobile.Resources.Localization;
-using Caldelor.Presentation.Mobile.Theme;
 
 namespace Caldelor.Presentation.Mobile.Pages.Calibration;
 
