@@ -9,11 +9,9 @@ public class BaseContentView<T> : ContentView, IHasViewModel<T>
 {
     protected virtual string ScreenName => GetType().Name;
 
-    /// <summary>
-    /// The view model is write-only here and is read back through BindingContext.
-    /// </summary>
     public T ViewModel
     {
+        get => (T)BindingContext;
         set => BindingContext = value;
     }
 

@@ -43,7 +43,7 @@ public partial class LabeledValue : VerticalStackLayout
             // Measure the caption against the reading's width plus 50, so a wide caption wraps
             // instead of stretching the control. For example, a reading 120 wide caps the caption
             // at 170.
-            Size size = DescriptionView.Measure(ValueLabel.Width + 50, double.PositiveInfinity).Request;
+            Size size = DescriptionView.Measure(ValueLabel.Width + 50, double.PositiveInfinity);
             DescriptionView.WidthRequest = size.Width;
         }
     }

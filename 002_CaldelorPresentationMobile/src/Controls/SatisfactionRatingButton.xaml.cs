@@ -32,11 +32,11 @@ public partial class SatisfactionRatingButton : HorizontalStackLayout
 
 		// Each face maps to one fixed rating; keep this mapping in step with the order of the
 		// images in the XAML.
-		VeryMadButton.Clicked += (s, e) => HandleRating(SatisfactionRating.VeryMad);
-		MadButton.Clicked += (s, e) => HandleRating(SatisfactionRating.Mad);
+		VeryMadButton.Clicked += (s, e) => HandleRating(SatisfactionRating.Very_Unsatisfied);
+		MadButton.Clicked += (s, e) => HandleRating(SatisfactionRating.Unsatisfied);
 		NeutralButton.Clicked += (s, e) => HandleRating(SatisfactionRating.Neutral);
-		HappyButton.Clicked += (s, e) => HandleRating(SatisfactionRating.Happy);
-		VeryHappyButton.Clicked += (s, e) => HandleRating(SatisfactionRating.VeryHappy);
+		HappyButton.Clicked += (s, e) => HandleRating(SatisfactionRating.Satisfied);
+		VeryHappyButton.Clicked += (s, e) => HandleRating(SatisfactionRating.Very_Satisfied);
 	}
 
     public event EventHandler<SatisfactionRating>? RatingSelected;

@@ -29,7 +29,7 @@ public class Spectrogram : ContentView, IActivatableViewModel
         BindableProperty.Create(nameof(Seconds), typeof(float), typeof(Spectrogram), 1f, BindingMode.OneWay);
 
     public static readonly BindableProperty ColorMapProperty =
-        BindableProperty.Create(nameof(ColorMap), typeof(ColorMap), typeof(Spectrogram), ColorMap.Default, BindingMode.OneWay);
+        BindableProperty.Create(nameof(ColorMap), typeof(ColorMap), typeof(Spectrogram), ColorMap.Jet, BindingMode.OneWay);
 
     private WaterfallPlot _waterfallPlot;
 
