@@ -11,7 +11,6 @@ using Styles = Caldelor.Presentation.Mobile.Resources.Styles;
 
 namespace Caldelor.Presentation.Mobile;
 
-[XamlFilePath("App.xaml")]
 public partial class App : Application
 {
     /// <summary>
