@@ -1,4 +1,5 @@
 using System.Drawing;
+using PointF = System.Drawing.PointF;
 using CommunityToolkit.Maui.Views;
 using Microsoft.Extensions.DependencyInjection;
 using Caldelor.Business.Mobile.Enums;
