@@ -24,7 +24,9 @@ public class PushNotificationManager : IPushNotificationManager
             return false;
         }
 
-        _token = (await FirebaseMessaging.Instance.GetToken().AsAsync<Java.Lang.Object>())?.ToString();
+        var tokenTask = FirebaseMessaging.Instance.GetToken();
+        await tokenTask.AsAsync();
+        _token = tokenTask.Result?.ToString();
         return true;
     }
 
