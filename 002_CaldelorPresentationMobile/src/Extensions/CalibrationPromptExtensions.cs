@@ -25,7 +25,7 @@ public static class CalibrationPromptExtensions
             return;
         }
 
-        if (await page.Navigation.ShowConfirmationModal(Localization.CalibrationIntro_Title, Localization.Calibration_Disclaimer,
+        if (await page.Navigation.ShowConfirmationModal(Localization.CalibrationOverview_Title, Localization.CalibrationOverview_Description,
                 Localization.CalibrationOverview_StartCalibration, Localization.Modal_CancelButtonText))
         {
             await page.Navigation.PushModalAsync(new NavigationPage(new CalibrationSPLPage()));

@@ -121,8 +121,8 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
         if (ViewModel.State == SurveyState.Measurement)
         {
-            QuestionLabel.Text = "Meet het geluid om je heen";
-            QuestionDescription.Text = "Druk op de knop en houd je telefoon 10 seconden stil.";
+            QuestionLabel.Text = "Meet het geluid om u heen";
+            QuestionDescription.Text = "Druk op de knop en houd uw telefoon 10 seconden stil.";
             // The control works on the survey's own recorder, so the survey receives the recording.
             QuestionsLayout.Add(new RecorderControl { ViewModel = ViewModel.RecorderViewModel, Duration = MeasurementDuration });
         }
