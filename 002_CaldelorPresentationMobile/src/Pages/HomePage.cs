@@ -22,6 +22,7 @@ public class HomePage : TabbedPage
     private readonly LandingPage _landingPage;
     private readonly NavigationPage _calibrationPage;
     private readonly Dictionary<ToolPageType, Page> _toolPages;
+    private bool _hasAskedPushPermission;
 
     public HomePage(ToolPageType? initialPage = null)
     {
@@ -87,6 +88,12 @@ public class HomePage : TabbedPage
         });
         messaging.RegisterForRequestPushNotificationPopupMessage(this, message => Dispatcher.Dispatch(async () =>
         {
+            // Polling repeats the request every minute; the user is asked once per run.
+            if (_hasAskedPushPermission)
+            {
+                return;
+            }
+            _hasAskedPushPermission = true;
             if (await Navigation.ShowConfirmationModal(message.Title, message.Description, Localization.Button_Yes, Localization.Button_No))
             {
                 await _landingPage.ViewModel.HandlePushNotificationPermission();

@@ -66,6 +66,12 @@ public partial class GeneralModalTemplate
     {
         base.OnNavigatedFrom(args);
 
+        // A modal pushed on top navigates from this page too; the actions wait until it is popped.
+        if (args.NavigationType != NavigationType.Pop)
+        {
+            return;
+        }
+
         switch (_buttonPressed)
         {
             // Leaving by any route other than the two buttons (for example the back button) runs
