@@ -243,7 +243,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Surveys
             QuestionAnswered?.Invoke(this, EventArgs.Empty);
         }
 
-        private void UpdateProperties()
+        public void UpdateProperties()
         {
             // Back is visible by default. Only the feedback step hides it.
             ShowBackButton = true;
