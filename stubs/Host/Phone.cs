@@ -24,6 +24,8 @@ public sealed class PhoneOptions
     public Location? Location { get; set; }
     public string? RemoteConfigJson { get; set; }
     public bool DenyPermissions { get; set; }
+    /// <summary>The extras of the launch intent, as when the app is opened by tapping a notification.</summary>
+    public Dictionary<string, string>? LaunchExtras { get; set; }
 }
 
 public sealed class Phone
@@ -86,6 +88,12 @@ public sealed class Phone
         App = (Application)platform.Application;
 
         Activity = new MainActivity();
+        if (Options.LaunchExtras != null)
+        {
+            var extras = new Android.OS.Bundle();
+            foreach (var (key, value) in Options.LaunchExtras) extras.PutString(key, value);
+            Activity.Intent!.PutExtras(extras);
+        }
         new Android.App.Instrumentation().CallActivityOnCreate(Activity, null);
 
         var context = HeadlessWindowHandler.Context(platform.Services, Ui);

@@ -13,12 +13,13 @@ for (var i = 0; i < args.Length; i++)
         case "--mic": options.MicWav = Path.GetFullPath(args[++i]); break;
         case "--remote-config": options.RemoteConfigJson = Path.GetFullPath(args[++i]); break;
         case "--deny-permissions": options.DenyPermissions = true; break;
+        case "--extras": options.LaunchExtras = args[++i].Split(',').Select(p => p.Split('=', 2)).ToDictionary(p => p[0], p => p.ElementAtOrDefault(1) ?? ""); break;
         case "--location":
             var latLon = args[++i].Split(',').Select(v => double.Parse(v, CultureInfo.InvariantCulture)).ToArray();
             options.Location = new Location(latLon[0], latLon[1]);
             break;
         default:
-            Console.Error.WriteLine("usage: Host [--data <folder>] [--mic <wav>] [--location lat,lon] [--remote-config <json>] [--deny-permissions]");
+            Console.Error.WriteLine("usage: Host [--data <folder>] [--mic <wav>] [--location lat,lon] [--remote-config <json>] [--deny-permissions] [--extras key=value,...]");
             return 2;
     }
 }
