@@ -1,6 +1,6 @@
 // Stands in for the phone's window: a window handler without a platform view whose MauiContext
 // serves the app's elements what they look up through it, animations ticking on the UI thread;
-// and the display's named font sizes (Android's sizes in sp).
+// the application's handler with the same context; and the display's named font sizes (Android's sizes in sp).
 using Microsoft.Maui.Animations;
 using Microsoft.Maui.Controls.Internals;
 using Microsoft.Maui.Handlers;
@@ -12,6 +12,14 @@ sealed class HeadlessWindowHandler : WindowHandler
     public HeadlessWindowHandler(IMauiContext context) => SetMauiContext(context);
 
     protected override object CreatePlatformElement() => new object();
+
+    /// <summary>The app's own handler, serving its MauiContext to elements not (yet) on the window, as Android's application handler does.</summary>
+    public sealed class App : ApplicationHandler
+    {
+        public App(IMauiContext context) => SetMauiContext(context);
+
+        protected override object CreatePlatformElement() => new object();
+    }
 
     public static MauiContext Context(IServiceProvider services, UiThread ui) =>
         new(new WindowServices(services, new AnimationManager(new UiTicker(ui))));

@@ -84,11 +84,12 @@ public sealed class Phone
         application.OnCreate();
         var platform = IPlatformApplication.Current!;
         App = (Application)platform.Application;
+        var context = HeadlessWindowHandler.Context(platform.Services, Ui);
+        App.Handler = new HeadlessWindowHandler.App(context);
 
         Activity = new MainActivity();
         new Android.App.Instrumentation().CallActivityOnCreate(Activity, null);
 
-        var context = HeadlessWindowHandler.Context(platform.Services, Ui);
         Window = (Window)((IApplication)App).CreateWindow(new ActivationState(context));
         Window.Handler = new HeadlessWindowHandler(context);
         ((IWindow)Window).Created();

@@ -49,6 +49,12 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
         ViewModel.GoBackCompleted += HandleStepChanged;
         ViewModel.CurrentSurveyLoaded += HandleStepChanged;
         ViewModel.ExitSurvey += HandleExitSurvey;
+
+        // Back from the result page steps back to the last sound question.
+        if (ViewModel.State == SurveyState.Result)
+        {
+            ViewModel.GoBackCommand.Execute(null);
+        }
     }
 
     protected override void OnDisappearing()
