@@ -86,6 +86,8 @@ public sealed class Phone
         application.OnCreate();
         var platform = IPlatformApplication.Current!;
         App = (Application)platform.Application;
+        var context = HeadlessWindowHandler.Context(platform.Services, Ui);
+        App.Handler = new HeadlessWindowHandler.App(context);
 
         Activity = new MainActivity();
         if (Options.LaunchExtras != null)
@@ -96,7 +98,6 @@ public sealed class Phone
         }
         new Android.App.Instrumentation().CallActivityOnCreate(Activity, null);
 
-        var context = HeadlessWindowHandler.Context(platform.Services, Ui);
         Window = (Window)((IApplication)App).CreateWindow(new ActivationState(context));
         Window.Handler = new HeadlessWindowHandler(context);
         ((IWindow)Window).Created();
