@@ -1,13 +1,9 @@
 using System.ComponentModel.DataAnnotations;
-using System.Net;
-using System.Net.Sockets;
 using System.Text.Json;
 using Caldelor.Audio.Mobile;
 using Caldelor.Business.Mobile.Data.Models;
 using Caldelor.Business.Mobile.Data.Models.Survey;
-using Caldelor.Business.Mobile.Services.DeviceInfo;
 using Caldelor.Business.Mobile.Services.Surveys;
-using Caldelor.Business.Mobile.Storage.Cloud.Infrastructure;
 using Caldelor.Business.Mobile.Storage.Cloud.Repositories;
 using Caldelor.Presentation.MobileWebApi.DTO.Measurement;
 using Caldelor.Presentation.MobileWebApi.DTO.Survey;
@@ -16,13 +12,6 @@ namespace Caldelor.Tests.Business;
 
 public class MeasurementUploadTests
 {
-    class Phone : IDeviceInfoService
-    {
-        public Task<string> GetDeviceId() => Task.FromResult("device");
-        public void ResetDeviceId() { }
-        public DeviceInformation GetDeviceInfo() => new() { Model = "Pixel 8", Manufacturer = "Google", Platform = "Android" };
-    }
-
     [Fact]
     public void MeasurementMapsToTheUploadShapeTheWebApiAccepts()
     {
@@ -77,44 +66,5 @@ public class MeasurementUploadTests
     {
         var measurement = new Measurement { StartTimestampUTC = new DateTime(year, 1, 2), Duration = duration };
         Assert.Equal(valid, Validator.TryValidateObject(measurement, new ValidationContext(measurement), null, true));
-    }
-
-    [Fact]
-    public async Task PostsMeasurementWithTokenAndThisDevicesInfoThenItsRecording()
-    {
-        var probe = new TcpListener(IPAddress.Loopback, 0);
-        probe.Start();
-        int port = ((IPEndPoint)probe.LocalEndpoint).Port;
-        probe.Stop();
-        var config = new CloudConnectionConfiguration { BaseUrl = $"http://localhost:{port}/", Token = "t0ken" };
-        using var listener = new HttpListener();
-        listener.Prefixes.Add(config.BaseUrl);
-        listener.Start();
-        var cloudId = Guid.NewGuid();
-        var seen = new List<string>();
-        var server = Task.Run(async () =>
-        {
-            for (int i = 0; i < 2; i++)
-            {
-                var context = await listener.GetContextAsync();
-                var body = await new StreamReader(context.Request.InputStream).ReadToEndAsync();
-                seen.Add($"{context.Request.HttpMethod} {context.Request.Url!.AbsolutePath} {context.Request.Headers["Authorization"]} {context.Request.ContentType}");
-                var stored = i == 0 ? JsonSerializer.Deserialize<MeasurementDTO>(body)! : null;
-                if (stored != null) stored.Id = cloudId;
-                var reply = JsonSerializer.SerializeToUtf8Bytes(stored ?? (object)body.Length);
-                await context.Response.OutputStream.WriteAsync(reply);
-                context.Response.Close();
-            }
-        });
-        var client = new CloudHttpClient(new AuthorizedHttpClientHandler(new AuthorizationTokenProvider(config)), config);
-        var repository = new CloudMeasurementRepository(client, new Phone());
-
-        var uploaded = await repository.PostMeasurementAsync(new Measurement { Name = "m", StartTimestampUTC = DateTime.UtcNow, Duration = 6 });
-        await repository.PostRecordingAsync(uploaded.CloudId!.Value, new MemoryStream(new byte[44]));
-        await server;
-
-        Assert.Equal(cloudId, uploaded.CloudId);
-        Assert.Equal(("Pixel 8", "Android"), (uploaded.DeviceInfo!.Model, uploaded.DeviceInfo.Platform));
-        Assert.Equal([$"POST /Measurement Bearer t0ken application/json; charset=utf-8", $"POST /Measurement/{cloudId}/Recording Bearer t0ken audio/wav"], seen);
     }
 }

@@ -4,6 +4,7 @@ using System.Text.Json;
 using Caldelor.Business.Mobile.Data.Cloud.Repositories;
 using Caldelor.Business.Mobile.Data.Models;
 using Caldelor.Business.Mobile.Data.Models.Survey;
+using Caldelor.Business.Mobile.Services.DeviceInfo;
 using Caldelor.Business.Mobile.Services.Surveys;
 using Caldelor.Business.Mobile.Storage.Cloud.Infrastructure;
 using Caldelor.Business.Mobile.Storage.Cloud.Repositories;
@@ -48,16 +49,24 @@ public class CloudRepositoryTests : IAsyncLifetime
         Assert.Equal(JsonSerializer.Serialize(NADSurveyTemplate.noise_awareness_day), JsonSerializer.Serialize(survey));
     }
 
+    private class ThisPhone : IDeviceInfoService
+    {
+        public Task<string> GetDeviceId() => Task.FromResult("device");
+        public void ResetDeviceId() { }
+        public DeviceInformation GetDeviceInfo() => new() { Model = "Pixel 8", Manufacturer = "Google" };
+    }
+
     [Fact]
     public async Task MeasurementRoundTripsWithItsCloudIdThenItsRecording()
     {
-        var repository = new CloudMeasurementRepository(Client(), null!);
+        // The measurement has no device info: the repository adds this phone's, which the web API requires.
+        var repository = new CloudMeasurementRepository(Client(), new ThisPhone());
         byte[] wav = [82, 73, 70, 70, 1, 2, 3, 4];
 
         var uploaded = await repository.PostMeasurementAsync(new Measurement
         {
             Name = "m", StartTimestampUTC = DateTime.UtcNow, Duration = 6,
-            Acoustics = new Acoustics { LAeq = 55 }, DeviceInfo = new DeviceInformation { Model = "Pixel 8" }
+            Acoustics = new Acoustics { LAeq = 55 }
         });
         await repository.PostRecordingAsync(uploaded.CloudId!.Value, new MemoryStream(wav));
 
