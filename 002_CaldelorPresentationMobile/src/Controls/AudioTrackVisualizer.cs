@@ -241,6 +241,14 @@ public class AudioTrackVisualizer : FlexLayout
 
         // "Stretch" the height to the target height
         double animationTarget = (height * view.ScaleY) / view.HeightRequest;
+
+        // A bar outside the window (its page was closed, its handlers disconnected) finds no
+        // animation manager, so it takes the height at once.
+        if (view.Window == null)
+        {
+            view.ScaleY = animationTarget;
+            return;
+        }
         await view.ScaleYTo(animationTarget, (uint)animationTime, Easing.CubicOut);
     }
 }
