@@ -5,7 +5,6 @@ using Caldelor.Business.Mobile.Helpers;
 using Caldelor.Business.Mobile.Services.Measurements;
 using Caldelor.Business.Mobile.Services.Messages.RemoteUserMessaging;
 using Caldelor.Business.Mobile.Services.PushMessaging;
-using Caldelor.Business.Mobile.Storage.Cloud.Infrastructure;
 using Caldelor.Business.Mobile.Storage.Local;
 using Caldelor.Presentation.Mobile;
 using Caldelor.Presentation.Mobile.Helpers;
@@ -13,8 +12,6 @@ using Caldelor.Presentation.Mobile.Pages;
 using Caldelor.Presentation.Mobile.Pages.Landing;
 using CommunityToolkit.Mvvm.Messaging;
 using Firebase.RemoteConfig;
-using System.Net;
-using System.Net.Sockets;
 
 namespace Caldelor.Tests.App;
 
@@ -59,12 +56,6 @@ public class BackgroundJobTests : IDisposable
     public async Task AQueuedMeasurementStaysQueuedWhileUploadsFailAndUploadsWhenConnectivityReturns()
     {
         var app = await AppRun.Start();
-        // The app's server address is moved to a free port: another server may hold the shipped one (5180) on this machine.
-        var listener = new TcpListener(IPAddress.Loopback, 0);
-        listener.Start();
-        var url = $"http://localhost:{((IPEndPoint)listener.LocalEndpoint).Port}";
-        listener.Stop();
-        ServiceHelper.GetService<CloudHttpClient>().BaseAddress = new Uri(url);
         var sync = ServiceHelper.GetService<IMeasurementSyncService>();
         var store = ServiceHelper.GetService<IMeasurementSyncStore>();
         var measurement = await ServiceHelper.GetService<MeasurementService>().Save(new Measurement
@@ -80,7 +71,7 @@ public class BackgroundJobTests : IDisposable
         Assert.Contains(localId, store.GetLocalIds());
 
         var serverData = Path.Combine(app.DataFolder, "server");
-        await using var server = await CloudServer.ServerApp.Start(url, "local-dev-token", serverData);
+        await using var server = await CloudServer.ServerApp.Start("http://localhost:5180", "local-dev-token", serverData);
         await app.Phone.Connectivity.SetOnline(false);
         await app.Phone.Connectivity.SetOnline(true);
         await Until(() => !store.GetLocalIds().Any());
