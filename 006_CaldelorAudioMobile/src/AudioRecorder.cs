@@ -67,8 +67,7 @@ public class AudioRecorder
             Array.Copy(buffer, 0, _data, _count, n);
             _count += n;
             if (_count < _data.Length) return;
-            _microphone.BufferFilled -= OnBufferFilled;
-            _microphone = null;
+            Stop();
         }
         OnRecordingStopped?.Invoke(this, EventArgs.Empty);
     }

@@ -5,7 +5,7 @@ public static class AudioUtilities
     /// <summary>
     /// Reference sound pressure of 20 µPa.
     /// </summary>
-    public const double ReferencePressure = 2E-5;
+    private const double ReferencePressure = 2E-5;
 
     /// <summary>
     /// Mean square pressure below which levels are floored (-106 dB re 20 µPa), so silence gives a
