@@ -36,11 +36,7 @@ namespace Caldelor.Business.Mobile.ViewModels
         /// <summary>
         /// The last saved (and possibly uploaded) measurement, whose acoustics the page shows.
         /// </summary>
-        public Measurement? SavedMeasurement
-        {
-            get => _savedMeasurement;
-            private set => SetProperty(ref _savedMeasurement, value);
-        }
+        public Measurement? SavedMeasurement => _savedMeasurement;
 
         // UI Bindable Properties
         public bool IsRecording => _audioRecorder.IsRecording;
@@ -168,7 +164,8 @@ namespace Caldelor.Business.Mobile.ViewModels
                 Coordinates = coordinates
             };
 
-            SavedMeasurement = await _measurementService.Save(measurement);
+            _savedMeasurement = await _measurementService.Save(measurement);
+            OnPropertyChanged(nameof(SavedMeasurement));
         }
 
         public async Task UploadMeasurement()
