@@ -13,11 +13,9 @@ public class Measurement : Identified
     public string Name { get; set; } = string.Empty;
     public string? Description { get; set; }
 
-    [Required]
     [Range(typeof(DateTime), "2000-01-01", "9999-12-31", ErrorMessage = "Start timestamp must be after the year 2000")]
     public DateTime StartTimestampUTC { get; set; }
 
-    [Required]
     [Range(0, float.MaxValue, ErrorMessage = "Duration must be a positive number")]
     public float Duration { get; set; }
 
