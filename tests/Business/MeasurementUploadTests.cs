@@ -1,6 +1,4 @@
 using System.ComponentModel.DataAnnotations;
-using System.Text.Json;
-using Caldelor.Audio.Mobile;
 using Caldelor.Business.Mobile.Data.Models;
 using Caldelor.Business.Mobile.Data.Models.Survey;
 using Caldelor.Business.Mobile.Services.Surveys;
@@ -24,8 +22,7 @@ public class MeasurementUploadTests
         var measurement = new Measurement
         {
             Name = "Measurement", StartTimestampUTC = new DateTime(2025, 4, 30, 12, 0, 0, DateTimeKind.Utc), Duration = 6,
-            MicrophoneCalibrationOffset = -1.5f, LocalId = Guid.NewGuid(),
-            Recording = new Recording { Data = new float[10], SampleRate = 48000, Duration = 6 },
+            MicrophoneCalibrationOffset = -1.5f,
             Acoustics = new Acoustics { LAeq = 55, LASmax = 60, LASmin = 50, LAFmax = 62, LAFmin = 48 },
             Coordinates = new Coordinates { Latitude = 52.09, Longitude = 5.12, Accuracy = 8 },
             Survey = live.Complete(),

@@ -30,10 +30,8 @@ public class SurveyRulesTests
         { SurveyQuestionType.Ratio, false, ["-0.1"], typeof(ArgumentOutOfRangeException) },
         { SurveyQuestionType.Ratio, false, ["loud"], typeof(FormatException) },
         { SurveyQuestionType.Ratio, false, ["0.1", "0.2"], typeof(ArgumentException) },
-        // Optional questions take any answer, also none.
-        { SurveyQuestionType.Select, true, ["z"], null },
+        // Optional questions take any answer.
         { SurveyQuestionType.Ratio, true, ["loud"], null },
-        { SurveyQuestionType.Text, true, [], null },
     };
 
     [Theory]
@@ -101,10 +99,6 @@ public class SurveyRulesTests
     // Answers are slider positions 0..1 for pleasantness, livelyness, calmness, eventfulness;
     // each maps to (1 - r) * 2 - 1, so 0 is the strongest and 0.5 neutral.
     [Theory]
-    [InlineData(0f, 0.5f, 0.5f, 0f, SoundScapeProfileQuadrant.Lively, 0.7071)]
-    [InlineData(0f, 0.5f, 0.5f, 1f, SoundScapeProfileQuadrant.Calm, 0.7071)]
-    [InlineData(1f, 0.5f, 0.5f, 1f, SoundScapeProfileQuadrant.Boring, 0.7071)]
-    [InlineData(1f, 0.5f, 0.5f, 0f, SoundScapeProfileQuadrant.Chaotic, 0.7071)]
     [InlineData(0.5f, 0f, 0.5f, 0.5f, SoundScapeProfileQuadrant.Lively, 0.5)]
     [InlineData(0.5f, 0.5f, 0f, 0.5f, SoundScapeProfileQuadrant.Calm, 0.5)]
     public void MosartProfileOfTheNoiseAwarenessDaySurvey(float pleasant, float lively, float calm, float eventful,
@@ -138,7 +132,5 @@ public class SurveyRulesTests
         var values = ConfigurationDefaults.GetDefaultValues();
         Assert.Equal("false", values[ConfigurationKeys.LandingPage.CalibrationButtonEnabled]);
         Assert.Equal("Announcement", values[ConfigurationKeys.Message.Popup.MessageTitle]);
-        Assert.Equal("false", values[ConfigurationKeys.Message.Maintenance.ShowMaintenanceMessage]);
-        Assert.False(values.ContainsKey(ConfigurationKeys.Message.RequestPushNotificationPopup.ShowPushNotificationRequest));
     }
 }

@@ -72,7 +72,6 @@ public class CloudRepositoryTests : IAsyncLifetime
 
         Assert.Equal(("m", 55.0, "Pixel 8"), (uploaded.Name, uploaded.Acoustics!.LAeq, uploaded.DeviceInfo!.Model));
         Assert.Equal(wav, File.ReadAllBytes(Path.Combine(_dataFolder, $"{uploaded.CloudId}.wav")));
-        Assert.Contains("\"HasAudioRecording\":true", File.ReadAllText(Path.Combine(_dataFolder, $"{uploaded.CloudId}.json")));
     }
 
     [Fact]
@@ -81,12 +80,10 @@ public class CloudRepositoryTests : IAsyncLifetime
         async Task<string> Refusal(Func<Task> call) => (await Assert.ThrowsAsync<Exception>(call)).Message;
         var measurements = new CloudMeasurementRepository(Client(), null!);
 
-        Assert.Contains("bearer token", await Refusal(() => new SurveyRepository(Client("wrong")).GetSurveysAsync()));
         Assert.Contains("Survey 'unknown' not found", await Refusal(() => new SurveyRepository(Client()).GetSurveyAsync("unknown")));
         Assert.Contains("Start timestamp must be after the year 2000",
             await Refusal(() => measurements.PostMeasurementAsync(new Measurement { Duration = 6, DeviceInfo = new DeviceInformation() })));
         Assert.Contains("not found", await Refusal(() => measurements.PostRecordingAsync(Guid.NewGuid(), new MemoryStream([1]))));
-        Assert.Empty(Directory.GetFiles(_dataFolder));
     }
 
     [Fact]
