@@ -10,7 +10,7 @@ public class StatusBarBehavior : Behavior<Page>
         BindableProperty.Create(nameof(StatusBarColor), typeof(Color), typeof(StatusBarBehavior), Colors.Transparent);
 
     public static readonly BindableProperty StatusBarStyleProperty =
-        BindableProperty.Create(nameof(StatusBarStyle), typeof(StatusBarStyle), typeof(StatusBarBehavior), StatusBarStyle.Default);
+        BindableProperty.Create(nameof(StatusBarStyle), typeof(StatusBarStyle), typeof(StatusBarBehavior));
 
     public Color StatusBarColor
     {

@@ -1,5 +1,5 @@
-// Stand-in for CommunityToolkit.Maui's VariableMultiValueConverter and MultiBindingCondition: combines the
-// bools of a MultiBinding by ConditionType.
+// Stand-in for CommunityToolkit.Maui's VariableMultiValueConverter and MultiBindingCondition: whether all the
+// bools of a MultiBinding are true.
 using System.Globalization;
 using CommunityToolkit.Maui.Extensions;
 
@@ -7,7 +7,6 @@ namespace CommunityToolkit.Maui.Converters;
 
 public enum MultiBindingCondition
 {
-    None,
     All,
 }
 
@@ -16,13 +15,9 @@ public class VariableMultiValueConverter : ValueConverterExtension, IMultiValueC
     public MultiBindingCondition ConditionType { get; set; }
 
     /// <summary>
-    /// All: every value is true (a value that is not a bool counts as false). None: no value is true.
+    /// All (the only condition the app sets): every value is true; a value that is not a bool counts as false.
     /// </summary>
-    public object Convert(object[] values, Type targetType, object? parameter, CultureInfo culture) => ConditionType switch
-    {
-        MultiBindingCondition.All => values.All(v => v is true),
-        _ => !values.Any(v => v is true),
-    };
+    public object Convert(object[] values, Type targetType, object? parameter, CultureInfo culture) => values.All(v => v is true);
 
     public object[] ConvertBack(object value, Type[] targetTypes, object? parameter, CultureInfo culture) =>
         throw new NotSupportedException();

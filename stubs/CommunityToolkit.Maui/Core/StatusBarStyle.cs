@@ -3,7 +3,6 @@ namespace CommunityToolkit.Maui.Core;
 
 public enum StatusBarStyle
 {
-    Default,
     LightContent,
     DarkContent,
 }
