@@ -1,5 +1,5 @@
 // Stand-in for CommunityToolkit.Maui's AppThemeResourceExtension: {AppThemeResource Key} looks up an
-// AppThemeColor/AppThemeObject resource and gives its theme-following binding.
+// AppThemeColor/AppThemeObject resource of the application and gives its theme-following binding.
 using Microsoft.Maui.Controls.Xaml;
 
 namespace CommunityToolkit.Maui.Extensions;
@@ -10,25 +10,19 @@ public sealed class AppThemeResourceExtension : IMarkupExtension<BindingBase>
     public string? Key { get; set; }
 
     /// <summary>
-    /// Searches the resources of the XAML parents, nearest first, then those of the current application.
+    /// Looks the key up in the current application's resources, where the app merges its colour dictionaries
+    /// before anything that uses them.
     /// </summary>
     public BindingBase ProvideValue(IServiceProvider serviceProvider)
     {
-        var parents = (serviceProvider.GetService(typeof(IProvideValueTarget)) as IProvideParentValues)?.ParentObjects ?? [];
-        foreach (var dictionary in parents.Select(p => p as ResourceDictionary ?? (p as IResourcesProvider)?.Resources)
-                     .Append(Application.Current?.Resources))
+        if (Application.Current?.Resources.TryGetValue(Key!, out var resource) != true)
+            throw new XamlParseException($"AppThemeResource: no resource with key '{Key}'");
+        return resource switch
         {
-            if (dictionary != null && dictionary.TryGetValue(Key!, out var resource))
-            {
-                return resource switch
-                {
-                    AppThemeColor color => color.GetBinding(),
-                    AppThemeObject theme => theme.GetBinding(),
-                    _ => throw new XamlParseException($"Resource '{Key}' is not an AppThemeColor or AppThemeObject")
-                };
-            }
-        }
-        throw new XamlParseException($"AppThemeResource: no resource with key '{Key}'");
+            AppThemeColor color => color.GetBinding(),
+            AppThemeObject theme => theme.GetBinding(),
+            _ => throw new XamlParseException($"Resource '{Key}' is not an AppThemeColor or AppThemeObject")
+        };
     }
 
     object IMarkupExtension.ProvideValue(IServiceProvider serviceProvider) => ProvideValue(serviceProvider);
