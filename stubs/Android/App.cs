@@ -91,7 +91,7 @@ namespace Android.App
     {
         internal readonly SystemSplashScreen SystemSplashScreen = new();
 
-        public Intent? Intent { get; set; } = new();
+        public Intent? Intent { get; } = new();
 
         public ISplashScreen SplashScreen => SystemSplashScreen;
 

@@ -29,15 +29,7 @@ namespace Android.Window
 
         public void SetOnExitAnimationListener(ISplashScreenOnExitAnimationListener listener) => _listener = listener;
 
-        // Without a listener the system removes the splash view itself.
-        internal void Exit()
-        {
-            var view = new SplashScreenView();
-            if (_listener != null)
-                _listener.OnSplashScreenExit(view);
-            else
-                view.Remove();
-        }
+        internal void Exit() => _listener?.OnSplashScreenExit(new SplashScreenView());
     }
 }
 
