@@ -59,16 +59,6 @@ sealed class HeadlessWindowHandler : WindowHandler
 #pragma warning disable CS0612 // NamedSize is obsolete, yet XAML font sizes such as "Small" still go through it
 sealed class AndroidFontSizes : IFontNamedSizeService
 {
-    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size switch
-    {
-        NamedSize.Micro => 10,
-        NamedSize.Small => 14,
-        NamedSize.Medium => 17,
-        NamedSize.Large => 22,
-        NamedSize.Body or NamedSize.Subtitle => 16,
-        NamedSize.Caption => 12,
-        NamedSize.Title => 24,
-        NamedSize.Header => 96,
-        _ => 14,
-    };
+    // The app names Large (SoundSurveyPage) and Small (XAML); other sizes get Small's.
+    public double GetNamedSize(NamedSize size, Type targetElementType, bool useOldSizes) => size == NamedSize.Large ? 22 : 14;
 }

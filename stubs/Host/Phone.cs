@@ -11,7 +11,6 @@ using Microsoft.Maui.Dispatching;
 using Microsoft.Maui.LifecycleEvents;
 using Microsoft.Maui.Storage;
 using SkiaSharp;
-using SkiaSharp.Views.Maui.Controls;
 using Caldelor.Presentation.Mobile;
 using Caldelor.Presentation.Mobile.Platforms.Android;
 
@@ -39,7 +38,6 @@ public sealed class Phone
     public SwitchableConnectivity Connectivity { get; }
     /// <summary>The last address handed to the browser or launcher.</summary>
     public Uri? LastOpenedUri { get; internal set; }
-    public Application? App { get; private set; }
     public Window? Window { get; private set; }
     public MainActivity? Activity { get; private set; }
 
@@ -79,15 +77,15 @@ public sealed class Phone
     static void CallInternal(Type type, string name, params object[] args) =>
         type.GetMethod(name, BindingFlags.Static | BindingFlags.NonPublic)!.Invoke(null, args);
 
-    /// <summary>Starts MainApplication and MainActivity and opens the app's window; returns the running app.</summary>
-    public Task<Application> Start() => Ui.Invoke(() =>
+    /// <summary>Starts MainApplication and MainActivity and opens the app's window.</summary>
+    public Task Start() => Ui.Invoke(() =>
     {
         var application = new MainApplication(IntPtr.Zero, Android.Runtime.JniHandleOwnership.DoNotTransfer);
         application.OnCreate();
         var platform = IPlatformApplication.Current!;
-        App = (Application)platform.Application;
+        var app = (Application)platform.Application;
         var context = HeadlessWindowHandler.Context(platform.Services, Ui);
-        App.Handler = new HeadlessWindowHandler.App(context);
+        app.Handler = new HeadlessWindowHandler.App(context);
 
         Activity = new MainActivity();
         if (Options.LaunchExtras != null)
@@ -98,11 +96,10 @@ public sealed class Phone
         }
         new Android.App.Instrumentation().CallActivityOnCreate(Activity, null);
 
-        Window = (Window)((IApplication)App).CreateWindow(new ActivationState(context));
+        Window = (Window)((IApplication)app).CreateWindow(new ActivationState(context));
         Window.Handler = new HeadlessWindowHandler(context);
         ((IWindow)Window).Created();
         ((IWindow)Window).Activated();
-        return App;
     });
 
     // The system raises the activity's lifecycle through MAUI's lifecycle event service.
@@ -143,7 +140,7 @@ public sealed class Phone
         Directory.CreateDirectory(folder);
         var saved = new List<string>();
         var page = Screen.TopPage(Window!).GetType().Name;
-        foreach (var canvas in Screen.Canvases(Window!).OfType<SKCanvasView>())
+        foreach (var canvas in Screen.Canvases(Window!))
         {
             if (canvas.LastImage is not { } image) continue;
             var file = Path.Combine(folder, $"{page}-{saved.Count + 1}.png");

@@ -2,6 +2,7 @@
 // into and ticks elements by their visible text.
 using System.Reflection;
 using System.Windows.Input;
+using SkiaSharp.Views.Maui.Controls;
 
 namespace Caldelor.Host;
 
@@ -75,7 +76,7 @@ public static class Screen
             case ProgressBar bar: Add("", $"<progress {bar.Progress:P0}>"); return;
             case ActivityIndicator { IsRunning: true }: Add("", "(busy)"); return;
         }
-        if (IsCanvas(element)) Add("", $"<plot {element.GetType().Name}>");
+        if (element is SKCanvasView) Add("", $"<plot {element.GetType().Name}>");
         // A control of the app's own with a text and a tap target (a custom button) shows as one button.
         else if (element.GetType().GetProperty("Text", typeof(string))?.GetValue(element) is string { Length: > 0 } own && TapTarget(element))
         {
@@ -84,13 +85,6 @@ public static class Screen
         }
         foreach (var child in ((IVisualTreeElement)element).GetVisualChildren().OfType<Element>())
             Walk(child, items);
-    }
-
-    static bool IsCanvas(Element element)
-    {
-        for (var type = element.GetType(); type != null; type = type.BaseType)
-            if (type.Name == "SKCanvasView") return true;
-        return false;
     }
 
     static ICommand? CommandOf(Element element) =>
@@ -144,8 +138,6 @@ public static class Screen
         {
             if (element is IButton button)
                 button.Clicked();
-            else if (element is CheckBox box)
-                box.IsChecked = !box.IsChecked;
             else if (element is View view && view.GestureRecognizers.OfType<TapGestureRecognizer>().ToList() is { Count: > 0 } taps)
                 taps.ForEach(tap => SendTapped(tap, view));
             else if (CommandOf(element) is { } command)
@@ -199,5 +191,5 @@ public static class Screen
     }
 
     /// <summary>The visible plots: every SKCanvasView on the shown page.</summary>
-    public static IEnumerable<Element> Canvases(Window window) => Items(TopPage(window)).Select(i => i.Element).Where(IsCanvas);
+    public static IEnumerable<SKCanvasView> Canvases(Window window) => Items(TopPage(window)).Select(i => i.Element).OfType<SKCanvasView>();
 }

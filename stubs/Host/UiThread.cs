@@ -41,7 +41,6 @@ public sealed class UiThread : SynchronizationContext, IDispatcherProvider, IDis
         return done.Task;
     }
 
-    public Task Invoke(Func<Task> work) => Invoke(async () => { await work(); return true; });
     public Task<T> Invoke<T>(Func<T> work) => Invoke(() => Task.FromResult(work()));
     public Task Invoke(Action work) => Invoke(() => { work(); return true; });
 
