@@ -1,5 +1,4 @@
 using System.ComponentModel;
-using System.Reflection;
 
 namespace Caldelor.Presentation.Mobile.MarkupExtensions;
 
@@ -28,14 +27,10 @@ public class ForVariant : IMarkupExtension
             return value;
         }
 
-        // The property's own converter comes first (Grid.RowDefinitions has one), then its type's.
-        TypeConverter? converter = target.TargetProperty switch
-        {
-            BindableProperty property => TypeDescriptor.GetProperties(property.DeclaringType)[property.PropertyName]?.Converter
-                                         ?? TypeDescriptor.GetConverter(property.ReturnType),
-            PropertyInfo property => TypeDescriptor.GetProperties(property.DeclaringType!)[property.Name]?.Converter,
-            _ => null
-        };
+        // The property's own converter (Grid.RowDefinitions has one), else its type's.
+        TypeConverter? converter = target.TargetProperty is BindableProperty property
+            ? TypeDescriptor.GetProperties(property.DeclaringType)[property.PropertyName]?.Converter
+            : null;
 
         return converter?.CanConvertFrom(typeof(string)) == true
             ? converter.ConvertFromInvariantString(text.Trim())
