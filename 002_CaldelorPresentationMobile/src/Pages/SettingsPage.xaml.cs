@@ -1,5 +1,4 @@
 using Caldelor.Business.Mobile.ViewModels;
-using Caldelor.Presentation.Mobile.Helpers;
 
 namespace Caldelor.Presentation.Mobile.Pages;
 
@@ -34,21 +33,6 @@ public partial class SettingsPage : BaseContentPage<SettingsViewModel>
 
     private async void HandleOpenUrl(object? sender, string url)
     {
-        try
-        {
-            await Browser.Default.OpenAsync(new Uri(url), new BrowserLaunchOptions
-            {
-                LaunchMode = BrowserLaunchMode.SystemPreferred,
-                TitleMode = BrowserTitleMode.Show,
-                PreferredToolbarColor = ColorHelper.Background,
-                PreferredControlColor = ColorHelper.Primary
-            });
-        }
-        catch (Exception ex)
-        {
-            // An async void handler: a failed browser launch is only logged, as on the landing
-            // page.
-            Console.WriteLine(ex);
-        }
+        await Launcher.OpenAsync(url);
     }
 }
