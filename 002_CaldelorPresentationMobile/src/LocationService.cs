@@ -30,7 +30,7 @@ public class LocationService : ILocationService
         var cancellation = _cancellationTokenSource = cancellationTokenSource ?? new CancellationTokenSource();
         var request = new GeolocationRequest(GeolocationAccuracy.Best, TimeSpan.FromSeconds(10));
 
-        for (int attempt = 0; attempt < Math.Max(retries, 1) && !cancellation.IsCancellationRequested; attempt++)
+        for (int attempt = 0; attempt < retries && !cancellation.IsCancellationRequested; attempt++)
         {
             try
             {
