@@ -4,6 +4,7 @@ using Caldelor.Business.Mobile.Data.Models.Survey;
 using Caldelor.Business.Mobile.Enums;
 using Caldelor.Business.Mobile.ViewModels.Surveys;
 using Caldelor.Presentation.Mobile.Controls;
+using Caldelor.Presentation.Mobile.Resources.Localization;
 
 namespace Caldelor.Presentation.Mobile.Pages.Survey;
 
@@ -127,8 +128,8 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
         if (ViewModel.State == SurveyState.Measurement)
         {
-            QuestionLabel.Text = "Meet het geluid om u heen";
-            QuestionDescription.Text = "Druk op de knop en houd uw telefoon 10 seconden stil.";
+            QuestionLabel.Text = Localization.Survey_Measurement_Title;
+            QuestionDescription.Text = Localization.Survey_Measurement_Description;
             // The control works on the survey's own recorder, so the survey receives the recording.
             QuestionsLayout.Add(new RecorderControl { ViewModel = ViewModel.RecorderViewModel, Duration = MeasurementDuration });
         }
