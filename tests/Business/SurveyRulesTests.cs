@@ -30,8 +30,10 @@ public class SurveyRulesTests
         { SurveyQuestionType.Ratio, false, ["-0.1"], typeof(ArgumentOutOfRangeException) },
         { SurveyQuestionType.Ratio, false, ["loud"], typeof(FormatException) },
         { SurveyQuestionType.Ratio, false, ["0.1", "0.2"], typeof(ArgumentException) },
-        // Optional questions take any answer.
-        { SurveyQuestionType.Ratio, true, ["loud"], null },
+        { SurveyQuestionType.Ratio, false, [], typeof(ArgumentException) },
+        // Optional questions may be left unanswered; an answer given is checked all the same.
+        { SurveyQuestionType.Select, true, [], null },
+        { SurveyQuestionType.Select, true, ["z"], typeof(ArgumentException) },
     };
 
     [Theory]

@@ -8,8 +8,8 @@ using System.Linq;
 public static class SurveyQuestionTypeExtensions
 {
     /// <summary>
-    /// Optional questions return before any check, so any answer, including nulls or text over the
-    /// length limit, passes for them.
+    /// An optional question left without an answer passes; any answer given, optional or not, is
+    /// checked against the rules of its type.
     /// </summary>
     public static void ValidateResponse(this SurveyQuestionType type, SurveyQuestion question,
         params string[] response)
@@ -17,7 +17,8 @@ public static class SurveyQuestionTypeExtensions
         if (question.IsOptional)
         {
             ValidateOptionalResponse(question, response);
-            return;
+            if (response.Length == 0)
+                return;
         }
 
         // Null check comes first because the length check reads r.Length and would throw
@@ -28,8 +29,7 @@ public static class SurveyQuestionTypeExtensions
         switch (type)
         {
             case SurveyQuestionType.Text:
-                // Single-answer types accept zero or one entries; an empty array is not rejected
-                // here.
+                // Single-answer types need exactly one entry.
                 ValidateSingleResponse(response);
                 break;
             case SurveyQuestionType.Select:
@@ -50,8 +50,6 @@ public static class SurveyQuestionTypeExtensions
                 break;
             case SurveyQuestionType.Ratio:
                 ValidateSingleResponse(response);
-                // Reads response[0], so an empty array for a required Ratio question throws
-                // IndexOutOfRangeException rather than ArgumentException.
                 ValidateNumber(response, 0f, 1f);
                 break;
         }
@@ -73,6 +71,8 @@ public static class SurveyQuestionTypeExtensions
 
     private static void ValidateSingleResponse(string[] response)
     {
+        if (response.Length == 0)
+            throw new ArgumentException("A response is required");
         if (response.Length > 1)
             throw new ArgumentException("Only a single response is allowed");
     }
