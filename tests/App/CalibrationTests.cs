@@ -88,13 +88,18 @@ public class CalibrationTests
     {
         var app = await AppRun.Start(Tone);
         // A flow begun from the landing page's disclaimer and left during its measurement: its bars
-        // stay bound to the shared view model while the next flow measures.
+        // stay bound to the shared view model while the next flow measures, and the microphone's
+        // next user (a 6 s measurement) is not stopped by the abandoned one.
         await app.Tap("niet gekalibreerd");
         Assert.Contains("40 dB", await app.Screen());
         await app.Tap("Beginnen");
         await app.Tap("●");
+        await Task.Delay(5000);
         await app.Phone.Back();
         await app.Phone.Back();
+        await app.Tap("Meting");
+        await app.Tap("Start meting");
+        await app.WaitFor("Meting opslaan", 15);
 
         await app.Tap("Kalibratie");
         await app.Tap("Kalibratie starten");

@@ -178,15 +178,17 @@ namespace Caldelor.Business.Mobile.ViewModels.Calibration
         public override void OnDeactivate()
         {
             base.OnDeactivate ();
-            // Only an active recording needs stopping; backing fields are set directly so no
-            // property or command notifications are raised here.
+            // Only an active recording needs stopping; the buffer handler is detached so no later
+            // microphone user's buffers complete the abandoned measurement, and the flags go
+            // through their properties so the commands are re-queried.
             if (_isRecording)
             {
                 _avgDbBuffer.Clear();
                 _sampleBuffer.Clear();
+                _microphone.BufferFilled -= OnMicrophoneBufferFilled;
                 _microphone.Stop();
-                _isRecording = false;
-                _hasRecording = false;
+                IsRecording = false;
+                HasRecording = false;
                 _measurementCompleted = false;
             }
         }
