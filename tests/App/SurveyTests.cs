@@ -187,7 +187,10 @@ public class SurveyTests
         await app.Tap("Volgende");
         await Continued(app, vm);
         Assert.IsType<StartSurveyPage>(await app.TopPage());
+        object? completedRecording = null;
+        vm.RecorderViewModel.OnRecordingCompleted += (_, _) => completedRecording = vm.RecorderViewModel.Recording;
         await Record(app);
+        Assert.NotNull(completedRecording);
         await app.Tap("Volgende");
         Assert.Equal((FirstQuestion, 0), (vm.CurrentSurvey!.CurrentQuestion.Question, vm.CurrentSurvey.CurrentQuestionIndex));
         await app.Check("Op straat");

@@ -93,8 +93,8 @@ public partial class RecorderControlViewModel: BaseViewModel
     }
 
     /// <summary>
-    /// Stops the microphone and detaches the handler, then raises completion before Recording is
-    /// fetched, so listeners of OnRecordingCompleted see Recording unchanged.
+    /// Stops the microphone and detaches the handler, then fetches Recording before raising
+    /// completion, so listeners of OnRecordingCompleted see the finished recording.
     /// </summary>
     private void OnRecordingStopped(object sender, EventArgs e)
     {
@@ -102,8 +102,8 @@ public partial class RecorderControlViewModel: BaseViewModel
         _microphone.BufferFilled -= OnMicrophoneBufferFilled;
         IsRecording = false;
         HasRecording = true;
-        OnRecordingCompleted?.Invoke(this, null);
         Recording = _audioRecorder.GetRecording();
+        OnRecordingCompleted?.Invoke(this, null);
     }
     
     /// <summary>
