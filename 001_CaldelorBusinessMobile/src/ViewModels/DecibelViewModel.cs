@@ -54,9 +54,7 @@ public class DecibelViewModel : BaseViewModel
         _bufferSize = (int) (_sampleRate * _settings.UpdateRate.ToValue());
         // A missing calibration means a 0 dB offset.
         _gainCorrection = AudioUtilities.DBOffsetToGain(_settings.CalibrationSettings?.MicrophoneOffset ?? 0);
-        // The filter is sized from the microphone's own BufferSize, not from _bufferSize computed
-        // above.
-        _aWeightedFilter = new AWeightedFilter(_microphone.BufferSize);
+        _aWeightedFilter = new AWeightedFilter(_bufferSize);
     }
     
     /// <summary>
