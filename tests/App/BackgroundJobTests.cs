@@ -58,11 +58,13 @@ public class BackgroundJobTests : IDisposable
         var app = await AppRun.Start();
         var sync = ServiceHelper.GetService<IMeasurementSyncService>();
         var store = ServiceHelper.GetService<IMeasurementSyncStore>();
-        var measurement = await ServiceHelper.GetService<MeasurementService>().Save(new Measurement
+        var service = ServiceHelper.GetService<MeasurementService>();
+        Task<Measurement> Save() => service.Save(new Measurement
         {
             Name = "Meting", StartTimestampUTC = DateTime.UtcNow, Duration = 1,
             Recording = new Recording { Data = new float[48000], SampleRate = 48000, Duration = 1 },
         });
+        var measurement = await Save();
         var localId = measurement.LocalId!.Value;
         sync.AddPendingMeasurement(measurement);
 
@@ -78,6 +80,15 @@ public class BackgroundJobTests : IDisposable
 
         var cloudId = ServiceHelper.GetService<ILocalMeasurementRepository>().GetMeasurement(localId)!.CloudId;
         Assert.True(File.Exists(Path.Combine(serverData, $"{cloudId}.wav")));
+
+        // Uploaded, but its recording failed (as the survey queues it): queued, and the next pass
+        // sends only the recording.
+        var uploaded = await service.Upload(await Save());
+        sync.AddPendingMeasurement(uploaded);
+        Assert.Contains(uploaded.LocalId!.Value, store.GetLocalIds());
+        await sync.SyncPendingMeasurements();
+        Assert.Equal(2, Directory.GetFiles(serverData, "*.json").Length);
+        Assert.True(File.Exists(Path.Combine(serverData, $"{uploaded.CloudId}.wav")));
     }
 
     [Fact]

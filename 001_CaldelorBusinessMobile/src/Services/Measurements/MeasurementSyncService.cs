@@ -1,4 +1,5 @@
 using System;
+using System.Collections.Concurrent;
 using System.Collections.Generic;
 using System.Threading;
 using System.Threading.Tasks;
@@ -25,7 +26,7 @@ namespace Caldelor.Business.Mobile.Services.Measurements
 
         private Timer _syncTimer;
 
-        private readonly HashSet<Guid> _syncingMeasurements = new HashSet<Guid>();
+        private readonly ConcurrentDictionary<Guid, byte> _syncingMeasurements = new ConcurrentDictionary<Guid, byte>();
 
         public MeasurementSyncService(MeasurementService measurementService, IAnalyticsService analyticsService, ILocalMeasurementRepository localMeasurementRepository, IMeasurementSyncStore measurementSyncStore)
         {
@@ -55,11 +56,6 @@ namespace Caldelor.Business.Mobile.Services.Measurements
 
         public void AddPendingMeasurement(Measurement measurement)
         {
-            // Measurements that already have a cloud id are not queued.
-            if (measurement.CloudId.HasValue)
-            {
-                return;
-            }
             Guid? localId = measurement.LocalId;
             if (!localId.HasValue || localId == Guid.Empty)
             {
@@ -73,17 +69,20 @@ namespace Caldelor.Business.Mobile.Services.Measurements
             foreach (Guid localId in _measurementSyncStore.GetLocalIds())
             {
                 // The in-progress set keeps overlapping passes from uploading the same id at the
-                // same time; the set is not synchronized across threads.
-                if (!_syncingMeasurements.Contains(localId))
+                // same time; claiming an id is atomic across threads.
+                if (_syncingMeasurements.TryAdd(localId, 0))
                 {
-                    _syncingMeasurements.Add(localId);
                     try
                     {
                         Measurement measurement = _localMeasurementRepository.GetMeasurement(localId);
-                        await _measurementService.Upload(measurement);
-                        _analyticsService.TrackEvent(new MeasurementUploadedEvent("measurement_sync_service"));
+                        // A measurement that already has a cloud id was uploaded on an earlier pass.
+                        if (!measurement.CloudId.HasValue)
+                        {
+                            await _measurementService.Upload(measurement);
+                            _analyticsService.TrackEvent(new MeasurementUploadedEvent("measurement_sync_service"));
+                        }
                         // The recording is uploaded only once a cloud id exists; if it fails, the
-                        // id stays queued and the measurement is uploaded again on the next pass.
+                        // id stays queued and only the recording is tried again on the next pass.
                         if (measurement.CloudId.HasValue)
                         {
                             await _measurementService.UploadRecording(measurement);
@@ -104,7 +103,7 @@ namespace Caldelor.Business.Mobile.Services.Measurements
                     {
                         // Runs on success and failure alike, so the id can be picked up again on a
                         // later pass.
-                        _syncingMeasurements.Remove(localId);
+                        _syncingMeasurements.TryRemove(localId, out _);
                     }
                 }
             }
