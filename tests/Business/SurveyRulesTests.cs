@@ -106,7 +106,7 @@ public class SurveyRulesTests
     public void MosartProfileOfTheNoiseAwarenessDaySurvey(float pleasant, float lively, float calm, float eventful,
         SoundScapeProfileQuadrant quadrant, double distance)
     {
-        CultureInfo.CurrentCulture = CultureInfo.InvariantCulture;
+        CultureInfo.CurrentCulture = new CultureInfo("nl-NL"); // the app's own: a decimal comma
         var live = new LiveSurvey(NADSurveyTemplate.noise_awareness_day);
         live.Respond("Op straat");
         foreach (var answer in new[] { pleasant, lively, calm, eventful })

@@ -1,3 +1,4 @@
+using System.Globalization;
 using Caldelor.Business.Mobile.Data.Models.Survey;
 
 namespace Caldelor.Business.Mobile.Services.Surveys;
@@ -90,9 +91,9 @@ public class LiveSurvey
 
     public CompletedSurveyQuestion Respond(float numberResponse)
     {
-        // Formats with up to two decimals, e.g. 3.456 becomes "3.46" and 3 becomes "3"; the
-        // current culture decides the separator.
-        return Respond(numberResponse.ToString("0.##"));
+        // Formats with up to two decimals, e.g. 3.456 becomes "3.46" and 3 becomes "3", with the
+        // invariant separator that validation and the profile read.
+        return Respond(numberResponse.ToString("0.##", CultureInfo.InvariantCulture));
     }
     
     public CompletedSurveyQuestion Respond(params string[] responses)

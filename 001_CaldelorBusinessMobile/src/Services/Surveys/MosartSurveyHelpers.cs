@@ -1,4 +1,5 @@
 using System;
+using System.Globalization;
 using System.Collections.Generic;
 using System.Linq;
 using Caldelor.Business.Mobile.Data.Models.Survey;
@@ -32,12 +33,12 @@ namespace Caldelor.Business.Mobile.Services.Surveys
             }
             SoundScapeDimensionsInput item = default(SoundScapeDimensionsInput);
             // Each response is read as a number and mapped by (1 - r) * 2 - 1, e.g. 0 gives 1, 0.5
-            // gives 0, 1 gives -1. float.Parse uses the current culture and throws on a
-            // non-numeric or empty response.
-            item.Pleasantness = (1f - float.Parse(completedSurveyQuestion.Response.ElementAt(0))) * 2f - 1f;
-            item.Eventfulness = (1f - float.Parse(completedSurveyQuestion4.Response.ElementAt(0))) * 2f - 1f;
-            item.Livelyness = (1f - float.Parse(completedSurveyQuestion2.Response.ElementAt(0))) * 2f - 1f;
-            item.Calmness = (1f - float.Parse(completedSurveyQuestion3.Response.ElementAt(0))) * 2f - 1f;
+            // gives 0, 1 gives -1. float.Parse reads the invariant format the answers are stored in
+            // and throws on a non-numeric or empty response.
+            item.Pleasantness = (1f - float.Parse(completedSurveyQuestion.Response.ElementAt(0), CultureInfo.InvariantCulture)) * 2f - 1f;
+            item.Eventfulness = (1f - float.Parse(completedSurveyQuestion4.Response.ElementAt(0), CultureInfo.InvariantCulture)) * 2f - 1f;
+            item.Livelyness = (1f - float.Parse(completedSurveyQuestion2.Response.ElementAt(0), CultureInfo.InvariantCulture)) * 2f - 1f;
+            item.Calmness = (1f - float.Parse(completedSurveyQuestion3.Response.ElementAt(0), CultureInfo.InvariantCulture)) * 2f - 1f;
             return new SoundScapeProfile(item);
         }
 
