@@ -2,6 +2,7 @@ using SkiaSharp;
 using Visualization.Data;
 using Visualization.MAUI;
 using Visualization.Plot;
+using Visualization.Plot.Axes;
 using Visualization.Plot.PlotTypes;
 using Visualization.Plot.Rendering;
 
@@ -53,6 +54,62 @@ public class PlotCanvasTests
         // The Y axis labels and name are painted left of the plot area.
         Assert.True(axisInk > 100);
     }
+
+    [Fact]
+    public void GraphPlotDrawsOnLogarithmicAxes()
+    {
+        var canvas = NewCanvas();
+        var plot = new GraphPlot();
+        plot.XAxis.ScaleType = plot.YAxis.ScaleType = ScaleType.Logarithmic;
+        plot.YAxis.Minimum = 1;
+        plot.YAxis.Maximum = 10;
+        canvas.Plot = plot;
+
+        // The one point lies at X = 0, which a logarithmic axis skips: nothing is left to draw.
+        plot.Data = [new SKPoint(0, 5)];
+        // One decade over the whole height leaves room for a labeled line at 3.
+        Assert.Contains(new GridLine(3, true), canvas.PlotRenderer.YAxisRenderer.GetGridLineDataValues());
+    }
+
+    [Fact]
+    public void PlotRendererMapsValuesAndPixmapsIntoTheView()
+    {
+        var renderer = new PlotRenderer(new AxisRenderer(), new AxisRenderer());
+        var plot = new GraphPlot();
+        plot.XAxis.Minimum = plot.YAxis.Minimum = 10;
+        plot.XAxis.Maximum = plot.YAxis.Maximum = 100;
+        Assert.True(renderer.InsideView(50, plot.XAxis));
+        Assert.False(renderer.InsideView(0.5f, plot.XAxis));
+
+        var info = new SKImageInfo(400, 300);
+        using var surface = SKSurface.Create(info);
+        renderer.OnPaintSurface(surface, info, plot);
+        // A black row above a lime row.
+        using var pixmap = new ScrollingPixmap(1, 2, SKColors.Black);
+        pixmap.Append([(uint)SKColors.Lime]);
+        renderer.DrawPixmap(pixmap, new SKRect(10, 100, 100, 10), -90, 1, 1);
+        Assert.Equal(SKMatrix.Identity, surface.Canvas.TotalMatrix);
+
+        // Top and bottom swapped (top at the minimum): the image is upside down.
+        renderer.DrawPixmap(pixmap, new SKRect(10, 10, 100, 100), 0, 1, 1);
+        using var snapshot = surface.Snapshot();
+        using var image = SKBitmap.FromImage(snapshot);
+        SKColor Pixel(float y) { var p = renderer.ViewToCanvas.MapPoint(new SKPoint(0.5f, y)); return image.GetPixel((int)p.X, (int)p.Y); }
+        Assert.Equal((SKColors.Black, SKColors.Lime), (Pixel(0.25f), Pixel(0.75f)));
+    }
+
+    [Fact]
+    public void ScrollingPixmapMirrorsRowsAppendedAcrossItsEnd()
+    {
+        using var pixmap = new ScrollingPixmap(1, 2, SKColors.Black);
+        pixmap.Append([1]);
+        pixmap.Append([2, 3]);
+        pixmap.Append([4]);
+        Assert.Equal([3u, 4u], pixmap.GetPixelSpan<uint>().ToArray());
+    }
+
+    [Fact]
+    public void BelConvertsToDecibel() => Assert.Equal(30, Units.Bel.ConvertValue(3, Units.Decibel), 3);
 
     [Fact]
     public void WaterfallPlotScrollsFramesInTheirColours()

@@ -113,16 +113,23 @@ public class PlotRenderer : IPlotRenderer
     }
     public void DrawPixmap(SKPixmap pixmap, SKRect dataRect, float rotationDegrees = 0, float scaleX = 1, float scaleY = 1)
     {
-        SKRect sourceRectCanvas = NormToCanvas.MapRect(DataToNorm(dataRect));
+        SKRect normRect = DataToNorm(dataRect);
+        SKRect sourceRectCanvas = NormToCanvas.MapRect(normRect);
+        // MapRect sorts the rect, so an image whose top edge maps below its bottom edge is mirrored
+        // about the rect's middle.
+        float flipY = NormToCanvas.MapValue(normRect.Top, Orientation.Vertical) > NormToCanvas.MapValue(normRect.Bottom, Orientation.Vertical) ? -1 : 1;
 
-        // The rotation and scale are never undone here, so they stay on the canvas for everything
-        // drawn after it.
+        // The flip, rotation and scale are undone by the Restore below.
+        Canvas.Save();
+        Canvas.Scale(1, flipY, sourceRectCanvas.MidX, sourceRectCanvas.MidY);
         Canvas.RotateDegrees(rotationDegrees);
         Canvas.Scale(scaleX, scaleY);
 
         // Mapping through the inverse total matrix keeps the image on dataRect in canvas space
         // despite the rotation and scale.
-        Canvas.DrawImage(SKImage.FromPixels(pixmap), Canvas.TotalMatrix.Invert().MapRect(sourceRectCanvas));
+        using SKImage image = SKImage.FromPixels(pixmap);
+        Canvas.DrawImage(image, Canvas.TotalMatrix.Invert().MapRect(sourceRectCanvas));
+        Canvas.Restore();
     }
 
     //Matrices
@@ -220,8 +227,8 @@ public class PlotRenderer : IPlotRenderer
         bool outsideLogScaleBounds = (axis.ScaleType == ScaleType.Logarithmic && value <= 0);
         if (outsideLogScaleBounds)
             return false;
-        // The value is compared as-is, with no normalization or view mapping, so it must already
-        // be in view space.
-        return value >= 0 && value <= 1;
+        // The value is normalized on its axis and mapped into the view, which spans 0 to 1.
+        float v = NormToView.MapValue(axis.Normalize(value), axis.Orientation);
+        return v >= 0 && v <= 1;
     }
 }

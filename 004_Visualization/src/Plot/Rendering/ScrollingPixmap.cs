@@ -40,11 +40,14 @@ public class ScrollingPixmap : SKPixmap
         // Move the new pixels in the pixel array
         Array.Copy(pixels, 0, _circularPixelBuffer, _offset * Width, pixels.Length);
 
+        // Copy the pixels a second time one height further on; rows that would run past the
+        // buffer's end go to its start
+        int secondCopyLength = Math.Min(pixels.Length, (Height - _offset) * Width);
+        Array.Copy(pixels, 0, _circularPixelBuffer, (_offset + Height) * Width, secondCopyLength);
+        Array.Copy(pixels, secondCopyLength, _circularPixelBuffer, 0, pixels.Length - secondCopyLength);
+
         // Update offset and handle wrap - around
         _offset = (_offset + rows) % Height;
-
-        // Copy the pixels a second time relative to the new offset
-        Array.Copy(pixels, 0, _circularPixelBuffer, (_offset + Height - rows) * Width, pixels.Length);
 
         UpdateHandle();
     }
@@ -63,11 +66,12 @@ public class ScrollingPixmap : SKPixmap
         return nint.Add(_pinnedBufferHandle.AddrOfPinnedObject(), _offset * Width * AddrSize);
     }
 
-    public void Dispose()
+    protected override void Dispose(bool disposing)
     {
-        base.Dispose();
+        base.Dispose(disposing);
         // The handle is freed after the base pixmap is released, so nothing still points into the
-        // unpinned buffer.
-        _pinnedBufferHandle.Free();
+        // unpinned buffer; a repeated Dispose finds it freed already.
+        if (_pinnedBufferHandle.IsAllocated)
+            _pinnedBufferHandle.Free();
     }
 }
