@@ -28,7 +28,8 @@ public class GraphPlot : PlotBase
     // Overrides
     public override void DrawData(IPlotRenderer renderer)
     {
-        if (this.Data == null || this.Data.Length == 0)
+        // A single point that the start index skips leaves nothing to draw.
+        if (this.Data == null || this.Data.Length == 0 || this.Data.Length == this.GetStartXIndex())
             return;
 
         // A distance of zero draws every segment; any other value merges points closer than that
@@ -57,9 +58,11 @@ public class GraphPlot : PlotBase
     {
         int xMinIndex = this.GetStartXIndex();
         SKPoint prev = this.Data[xMinIndex];
-        // Sum and count of the Y values merged since the last drawn point.
+        // Sum and count of the Y values merged since the last drawn point, and the X of the last
+        // one merged.
         float averagedPrevY = 0;
         int averaging = 0;
+        float averagedLastX = 0;
 
         for (int i = xMinIndex + 1; i < this.Data.Length; i++)
         {
@@ -72,6 +75,7 @@ public class GraphPlot : PlotBase
             {
                 averagedPrevY += this.Data[i].Y;
                 averaging++;
+                averagedLastX = this.Data[i].X;
             }
             else
             {
@@ -95,6 +99,10 @@ public class GraphPlot : PlotBase
                 }
             }
         }
+        // A group still merging when the data ends has no closing sample, so it is drawn at the
+        // X of its last sample.
+        if (averaging > 0)
+            renderer.DrawLineData(prev, new SKPoint(averagedLastX, averagedPrevY / averaging));
     }
 
     private int GetStartXIndex()
