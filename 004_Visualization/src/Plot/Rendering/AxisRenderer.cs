@@ -230,7 +230,7 @@ public class AxisRenderer : IAxisRenderer
                 AddGridLineIfInView(gridLines, value, false);
             }
             // Draw a labeled grid line at 3 times the power if the canvas distance between two powers of ten is large enough
-            float canvasDistance = DataToCanvas(power * 10) - DataToCanvas(power);
+            float canvasDistance = CanvasDistance(power, power * 10);
             const float graylineCutoff = 1.5f;
             if (canvasDistance > graylineCutoff * MinimumLabeledLineDistance)
                 gridLines.Add(new GridLine(power * 3, true));
@@ -241,8 +241,8 @@ public class AxisRenderer : IAxisRenderer
             {
                 AddGridLineIfInView(gridLines, power * 2, true);
                 AddGridLineIfInView(gridLines, power * 6, true);
-                // The spacing is a quarter of 2×power, so the values run from 1.5 to 2.75 times
-                // the power in quarter steps of half the power.
+                // The spacing is an eighth of 2×power, so the values run from 1.25 to 2.75 times
+                // the power in steps of a quarter of the power.
                 gridLines.AddRange(GetSubDivisionGridLines(power, power * 3, 8));
             }
         }
@@ -299,7 +299,7 @@ public class AxisRenderer : IAxisRenderer
         float sampleDistance = nextDataValue - dataValue;
         for (int i = 1; i < divisions; i++)
         {
-            float inbetweenValue = dataValue + (sampleDistance / 4) * i;
+            float inbetweenValue = dataValue + (sampleDistance / divisions) * i;
             if (InsideView(inbetweenValue))
             {
                 gridLines.Add(new GridLine(inbetweenValue, false));
@@ -366,7 +366,7 @@ public class AxisRenderer : IAxisRenderer
         // If the label is too long for its maximum width, scale horizontally
         float usedScale = Math.Min(1f, MaxLabeledTextWidth / LabelPaint.MeasureText(label));
         // Using a clone keeps the shared LabelPaint unscaled for the next label.
-        var usedLabelPaint = LabelPaint.Clone();
+        using var usedLabelPaint = LabelPaint.Clone();
         usedLabelPaint.TextScaleX = usedScale;
 
         if (_axis.Orientation.IsHorizontal())
