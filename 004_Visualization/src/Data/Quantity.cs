@@ -18,7 +18,7 @@ namespace Visualization.Data
         public static readonly Quantity Default = new("", Units.Default);
         public static readonly Quantity Time = new("Time", Units.Second, new HashSet<Unit> { Units.Second, Units.Minute, Units.Hour, Units.Day });
         public static readonly Quantity Frequency = new("Frequency", Units.Hertz);
-        public static readonly Quantity Level = new("Level", Units.Bel);
+        public static readonly Quantity Level = new("Level", Units.Bel, new HashSet<Unit> { Units.Bel, Units.Decibel });
 
         public static readonly List<Quantity> AllQuantities =
         [

@@ -64,9 +64,9 @@ namespace Visualization.Data
         public string ValueToString(float val, string format = null)
         {
             if (format == null) format = PreferredFormat;
-            // The cast truncates toward zero, so 0.04 gives exponent -1 rather than -2; zero or
-            // negative values yield a non-finite log before the cast.
-            int exponent = (int)Math.Log10(val);
+            // The cast truncates toward zero, so 0.04 gives exponent -1 rather than -2; a negative
+            // value takes the exponent of its magnitude, and zero yields a non-finite log.
+            int exponent = (int)Math.Log10(Math.Abs(val));
             int optimalSupportedExponent = LowerOrEqualSupportedOrder(exponent);
             return (val / Math.Pow(10d, optimalSupportedExponent)).ToString(format) + " " + UnitWithOrderString(optimalSupportedExponent);
         }
