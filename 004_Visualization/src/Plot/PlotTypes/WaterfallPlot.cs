@@ -65,7 +65,7 @@ namespace Visualization.Plot.PlotTypes
             float min = renderer.ViewToCanvas.MapValue(0, Orientation.Horizontal);
             float max = renderer.ViewToCanvas.MapValue(1, Orientation.Horizontal);
 
-            SKPaint linearGradientPaint = new()
+            using SKPaint linearGradientPaint = new()
             {
                 Shader = SKShader.CreateLinearGradient(
                     new SKPoint(min, 0),
@@ -74,6 +74,8 @@ namespace Visualization.Plot.PlotTypes
                     renderer.DataGradient.Positions,
                     SKShaderTileMode.Clamp)
             };
+            // Disposing the paint leaves its shader, so the shader is released as well.
+            using SKShader linearGradient = linearGradientPaint.Shader;
 
             int margin = 20;
             int rectHeight = 10;

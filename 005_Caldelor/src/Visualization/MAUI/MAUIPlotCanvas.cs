@@ -15,12 +15,16 @@ public class MAUIPlotCanvas : SKCanvasView, IPlotCanvas
         get => _plot;
         set
         {
+            if (_plot != null)
+                _plot.DataChangedEvent -= OnPlotDataChanged;
             _plot = value;
-            // Each assignment adds a handler, and a replaced plot keeps its handler; a null value
+            // The replaced plot's handler is removed first, so each plot holds one; a null value
             // throws here.
-            _plot.DataChangedEvent += (_,_) => InvalidateSurface();
+            _plot.DataChangedEvent += OnPlotDataChanged;
         }
     }
+
+    private void OnPlotDataChanged(object sender, EventArgs e) => InvalidateSurface();
     
     private bool IsPanning;
     private SKPoint prevPanPoint = SKPoint.Empty;
