@@ -1,3 +1,4 @@
+using System.Collections.ObjectModel;
 using Caldelor.Business.Mobile.Settings;
 using Caldelor.Business.Mobile.ViewModels;
 using Caldelor.Business.Mobile.ViewModels.Calibration;
@@ -37,6 +38,30 @@ public class CalibrationTests
         Assert.All(bars, bar => Assert.True(bar.ScaleY > 2));
         await app.Tap("Doorgaan");
         await app.WaitFor("afronden");
+    }
+
+    [Fact]
+    public async Task BarsShowTheSampleAtTheirIndexWhateverTheCollectionDoes()
+    {
+        var app = await AppRun.Start();
+        // 42 of a neutral 42 scales a bar to (15 + 5 · e^1.7) / 15 = 2.82; 0 keeps it at 1.
+        var (updated, removed, cleared) = await app.Ui(() =>
+        {
+            var samples = new ObservableCollection<float> { 42 };
+            var visualizer = new AudioTrackVisualizer { MaxSampleCount = 2, NeutralHeight = 15, NeutralSampleValue = 42, Samples = samples };
+            double[] Scales() => visualizer.Children.Select(bar => Math.Round(((BoxView)bar).ScaleY, 2)).ToArray();
+            samples[0] = 42;
+            samples.Add(0);
+            samples.Add(42); // no third bar
+            var updated = Scales();
+            samples.RemoveAt(0);
+            var removed = Scales();
+            samples.Clear();
+            return (updated, removed, Scales());
+        });
+        Assert.Equal([2.82, 1], updated);
+        Assert.Equal([1, 2.82], removed);
+        Assert.Equal([1, 1], cleared);
     }
 
     [Fact]

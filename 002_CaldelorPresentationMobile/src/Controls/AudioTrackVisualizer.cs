@@ -152,20 +152,21 @@ public class AudioTrackVisualizer : FlexLayout
         {
             case NotifyCollectionChangedAction.Add:
             case NotifyCollectionChangedAction.Replace:
-                // Only Add and Replace take values from Samples at the reported index, so an index
-                // at or above MaxSampleCount has no bar behind it.
+                // Only Add and Replace take values from Samples at the reported index; an index at
+                // or above MaxSampleCount has no bar behind it and is not shown.
                 for (int i = 0; i < e.NewItems!.Count; i++)
                 {
                     int index = e.NewStartingIndex + i;
                     SetChildValue(index, Samples![index]);
                 }
                 break;
-            // Removal empties only the reported slots and does not shift later bars down, so they
-            // keep their previous heights.
+            // Removal and Reset (a cleared collection) reapply every bar from the first removed
+            // slot on, so later bars shift down and slots past the end return to neutral.
             case NotifyCollectionChangedAction.Remove:
-                for (int i = 0; i < e.OldItems!.Count; i++)
+            case NotifyCollectionChangedAction.Reset:
+                for (int i = Math.Max(e.OldStartingIndex, 0); i < MaxSampleCount; i++)
                 {
-                    SetChildValue(e.OldStartingIndex + i, null);
+                    SetChildValue(i, i < Samples!.Count ? Samples[i] : null);
                 }
                 break;
         }
@@ -197,6 +198,7 @@ public class AudioTrackVisualizer : FlexLayout
     {
         // Get the bar element
         var view = Children.ElementAtOrDefault(index) as BoxView;
+        if (view is null) return;
 
         // Update its height to the value
         if (newValue is not null)
@@ -240,7 +242,7 @@ public class AudioTrackVisualizer : FlexLayout
         view.CornerRadius = new CornerRadius(5 * (double)(NeutralHeight / height));
 
         // "Stretch" the height to the target height
-        double animationTarget = (height * view.ScaleY) / view.HeightRequest;
+        double animationTarget = height / view.HeightRequest;
 
         // A bar outside the window (its page was closed, its handlers disconnected) finds no
         // animation manager, so it takes the height at once.
