@@ -3,6 +3,7 @@ using Android.Media;
 using Caldelor.Business.Mobile.Enums;
 using Caldelor.Business.Mobile.Settings;
 using Caldelor.Business.Mobile.Storage.Local;
+using Caldelor.Presentation.Mobile.Controls.Visualization;
 using Caldelor.Presentation.Mobile.Extensions;
 using Caldelor.Presentation.Mobile.Helpers;
 using Caldelor.Presentation.Mobile.Pages.Tools;
@@ -79,6 +80,21 @@ public class ToolTests
         // A-weighting adds 1 dB at 1.5 kHz; the Hann window keeps two thirds of the power in the centre bin.
         Assert.InRange(data[peak].Y, ToneLevel + 1 - 1.76 - 0.5, ToneLevel + 1 - 1.76 + 0.5);
         Assert.True(data[100].Y < data[peak].Y - 40);
+
+        // A reading with more or fewer bins than the last (another FFT size) is plotted as it comes.
+        var (grown, shrunk) = await app.Ui(() =>
+        {
+            var spectrum = new Spectrum { FrequencyScaleType = FrequencyScale.Linear, SampleRate = 48000, FrequencyBins = 256 };
+            spectrum.OnActivate();
+            var graph = (GraphPlot)((MAUIPlotCanvas)spectrum.Content).Plot;
+            spectrum.SpectrumData = [new(100, 60)];
+            spectrum.SpectrumData = [new(100, 70), new(200, 50)];
+            var grown = graph._data.ToArray();
+            spectrum.SpectrumData = [new(100, 80)];
+            return (grown, graph._data);
+        });
+        Assert.Equal([new SKPoint(100, 70), new SKPoint(200, 50)], grown);
+        Assert.Equal([new SKPoint(100, 80)], shrunk);
         await app.Tap("LandingPage");
     }
 

@@ -47,17 +47,16 @@ public class Spectrum : ContentView, IActivatableViewModel
         // buffered for later.
         if (SpectrumData == null || SpectrumData.Length == 0 || _graphPlot == null) return;
 
-        // If no data is present, set the initial data
-        if(_graphPlot._data == null ||  _graphPlot._data.Length == 0)
+        // If no data is present, or the number of bins changed, set the initial data
+        if(_graphPlot._data == null ||  _graphPlot._data.Length != SpectrumData.Length)
         {
-            // The first reading is plotted as-is, since there is no previous level to average
-            // with.
+            // The first reading, or one with another bin count, is plotted as-is, since there is
+            // no previous level per bin to average with.
             _graphPlot.Data = SpectrumData.Select(p => new SkiaSharp.SKPoint(p.X, p.Y)).ToArray();
             return;
         }
 
-        // Assumes the new array is no longer than the stored one; a longer reading would index
-        // past the stored data.
+        // The new array has as many points as the stored one.
         for (int i = 0; i < SpectrumData.Length; ++i)
         {
             // Frequency
