@@ -27,11 +27,13 @@ public class FirebaseIIDService : FirebaseMessagingService
     {
     }
     // Hands only the notification title and body to the shared push manager; data-only messages
-    // carry no notification part here.
+    // carry no notification part here, so they show nothing.
     public override void OnMessageReceived(RemoteMessage message)
     {
-        string title = message.GetNotification().Title;
-        string body = message.GetNotification().Body;
+        var notification = message.GetNotification();
+        if (notification == null) return;
+        string title = notification.Title;
+        string body = notification.Body;
         var _pushNotification = ServiceHelper.GetService<IPushNotificationManager>();
         _pushNotification.HandlePushMessage(title, body);
     }

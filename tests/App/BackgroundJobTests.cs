@@ -118,6 +118,8 @@ public class BackgroundJobTests : IDisposable
     public async Task APushMessageShowsItsTitleAndBody()
     {
         var app = await AppRun.Start();
+        // A data-only message has no notification part to show.
+        await app.Ui(() => { new FirebaseIIDService().OnMessageReceived(new Firebase.Messaging.RemoteMessage(new Android.OS.Bundle())); return 0; });
         await app.Phone.Push("Stiltedag", "Vandaag meten we samen.");
         Assert.Contains("Stiltedag", await app.WaitFor("Vandaag meten we samen."));
     }
