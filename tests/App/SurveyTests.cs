@@ -1,14 +1,17 @@
+using System.Reflection;
 using System.Text.Json;
 using Caldelor.Business.Mobile.Data.Models.Survey;
 using Caldelor.Business.Mobile.Services.Measurements;
 using Caldelor.Business.Mobile.Services.Surveys;
 using Caldelor.Business.Mobile.Storage.Local;
 using Caldelor.Business.Mobile.ViewModels.Surveys;
+using Caldelor.Presentation.Mobile.Controls;
 using Caldelor.Presentation.Mobile.Helpers;
 using Caldelor.Presentation.Mobile.Pages.Landing;
 using Caldelor.Presentation.Mobile.Pages.Survey;
 using Caldelor.Presentation.Mobile.Resources.Localization;
 using Caldelor.Presentation.MobileWebApi.DTO.Measurement;
+using CommunityToolkit.Mvvm.ComponentModel;
 using Microsoft.Maui;
 using Microsoft.Maui.Controls;
 
@@ -229,5 +232,30 @@ public class SurveyTests
         await Continued(app, vm);
         Assert.Equal(SurveyState.Start, vm.State);
         Assert.IsType<StartSurveyPage>(await app.TopPage());
+    }
+
+    [Fact]
+    public async Task TheLinkTextTheRecordingDurationAndThePageHandlerSurviveABoundOrNewValue()
+    {
+        var app = await AppRun.Start();
+        var (text, duration) = await app.Ui(() =>
+        {
+            var label = new HyperlinkFormattedLabel { HyperlinkFormattedText = "Zie https://example.nl" };
+            label.HyperlinkColor = Colors.Red;
+            var recorder = new RecorderControl();
+            recorder.SetBinding(RecorderControl.DurationProperty, new Binding(".", source: 7.5f));
+            return (string.Concat(label.FormattedText.Spans.Select(span => span.Text)), recorder.ViewModel.Duration);
+        });
+        Assert.Equal(("Zie https://example.nl", 7.5f), (text, duration));
+
+        // A page whose context is cleared takes the survey's view model again, and its handler once.
+        var handlers = await app.Ui(() =>
+        {
+            var page = new SoundSurveyPage();
+            page.BindingContext = null;
+            var changed = (Delegate)typeof(ObservableObject).GetField(nameof(ObservableObject.PropertyChanged), BindingFlags.NonPublic | BindingFlags.Instance)!.GetValue(page.ViewModel)!;
+            return changed.GetInvocationList().Count(h => h.Target == page);
+        }).WaitAsync(TimeSpan.FromSeconds(10));
+        Assert.Equal(1, handlers);
     }
 }

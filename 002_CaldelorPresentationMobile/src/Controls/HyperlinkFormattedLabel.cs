@@ -59,7 +59,7 @@ public class HyperlinkFormattedLabel : Label
             var converter = new FormattedStringConverter();
             var culture = CultureInfo.CurrentCulture;
 
-            hyperlinkFormattedLabel.FormattedText = converter.ConvertFrom(newValue as string,
+            hyperlinkFormattedLabel.FormattedText = converter.ConvertFrom(hyperlinkFormattedLabel.HyperlinkFormattedText,
                 new FormattedStringConverter.FormattedStringConverterParams(ColorHelper.Text, hyperlinkFormattedLabel.HyperlinkColor), culture);
 
             // New spans carry only the converter's colours, so the label's style has to be copied

@@ -15,17 +15,17 @@ public partial class RecorderControl : BaseContentView<RecorderControlViewModel>
         typeof(float),
         typeof(RecorderControl),
         0f,
-        BindingMode.TwoWay);
+        BindingMode.TwoWay,
+        propertyChanged: (bindable, oldValue, newValue) => ((RecorderControl)bindable).ViewModel.Duration = (float)newValue);
 
     public float Duration
     {
         get => (float)GetValue(DurationProperty);
         set
         {
+            // Bindings call SetValue directly and skip this setter, so the view model is updated
+            // by the property's changed callback.
             SetValue(DurationProperty, value);
-            // Bindings call SetValue directly and skip this setter, so the view model is only
-            // updated when Duration is assigned in code.
-            ViewModel.Duration = value;
         }
     }
 

@@ -43,8 +43,9 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
                     throw new InvalidOperationException("RootServiceProvider not initialized");
                 }
 
-                ViewModel = ServiceHelper.Services.GetRequiredService<SurveyViewModel>();
-                BindingContext = ViewModel;
+                // Set while the context is changing, the new value applies after this handler, so
+                // reading ViewModel back here would queue a null context again.
+                BindingContext = ViewModel = ServiceHelper.Services.GetRequiredService<SurveyViewModel>();
             }
             catch
             {
@@ -53,6 +54,8 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
         if (ViewModel != null)
         {
+            // Detach before attaching, so a context set again leaves the handler subscribed once.
+            ViewModel.PropertyChanged -= ViewModelPropertyChanged;
             ViewModel.PropertyChanged += ViewModelPropertyChanged;
             // The question is built inside the animation, so the container is reset right
             // afterwards to be fully visible and unshifted.
