@@ -115,9 +115,17 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
                 Valtebex = FindResource("DefaultGradientBrush"),
                 Oorzaak = GetAppThemeBinding("PrimaryLight")
             };
-            // The variant's value is read once, when the template is built; the cast needs it to
-            // be a Brush.
-            check.Fill = (Brush)fillVariant.ProvideValue(null!);
+            // The variant's value is read once, when the template is built: a theme binding is
+            // bound to the fill, anything else must be a Brush.
+            var fill = fillVariant.ProvideValue(null!);
+            if (fill is BindingBase fillBinding)
+            {
+                check.SetBinding(Shape.FillProperty, fillBinding);
+            }
+            else
+            {
+                check.Fill = (Brush)fill;
+            }
             checkbox.Children.Add(check);
             #endregion
 
