@@ -111,9 +111,8 @@ public class Spectrogram : ContentView, IActivatableViewModel
         // Integer division, so a SampleRate below Interval gives zero, and an Interval of zero
         // throws.
         int samplesPerSecond = SampleRate / Interval;
-        // Seconds is truncated before multiplying: 2.9 seconds at 10 samples per second gives a
-        // 20-row buffer, not 29.
-        int bufferSize = (int)Seconds * samplesPerSecond;
+        // The product is truncated: 2.9 seconds at 10 samples per second gives a 29-row buffer.
+        int bufferSize = (int)(Seconds * samplesPerSecond);
 
         _waterfallPlot = new WaterfallPlot(FrequencyBins, bufferSize, ColorMap.ToGradient())
         {
