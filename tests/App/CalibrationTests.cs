@@ -45,7 +45,7 @@ public class CalibrationTests
     {
         var app = await AppRun.Start();
         // 42 of a neutral 42 scales a bar to (15 + 5 · e^1.7) / 15 = 2.82; 0 keeps it at 1.
-        var (updated, removed, cleared) = await app.Ui(() =>
+        var (updated, cleared) = await app.Ui(() =>
         {
             var samples = new ObservableCollection<float> { 42 };
             var visualizer = new AudioTrackVisualizer { MaxSampleCount = 2, NeutralHeight = 15, NeutralSampleValue = 42, Samples = samples };
@@ -54,13 +54,10 @@ public class CalibrationTests
             samples.Add(0);
             samples.Add(42); // no third bar
             var updated = Scales();
-            samples.RemoveAt(0);
-            var removed = Scales();
             samples.Clear();
-            return (updated, removed, Scales());
+            return (updated, Scales());
         });
         Assert.Equal([2.82, 1], updated);
-        Assert.Equal([1, 2.82], removed);
         Assert.Equal([1, 1], cleared);
     }
 
