@@ -81,8 +81,8 @@ public class MAUIPlotCanvas : SKCanvasView, IPlotCanvas
             
             // Dividing by size and scale turns pixels into a 0..1 center fraction; zoomed in, the
             // same drag moves less. Center is clamped to [0,1].
-            float newX = (float)Math.Max(0, Math.Min(1, PlotRenderer.Center.X + (move.X / PlotRenderer.Width / PlotRenderer.Scale.X)));
-            float newY = (float)Math.Max(0, Math.Min(1, PlotRenderer.Center.Y + (move.Y / PlotRenderer.Height / PlotRenderer.Scale.Y)));
+            float newX = Math.Max(0, Math.Min(1, PlotRenderer.Center.X + (move.X / PlotRenderer.Width / PlotRenderer.Scale.X)));
+            float newY = Math.Max(0, Math.Min(1, PlotRenderer.Center.Y + (move.Y / PlotRenderer.Height / PlotRenderer.Scale.Y)));
             PlotRenderer.Center = new SKPoint(newX, newY);
 
             InvalidateSurface();
