@@ -12,7 +12,7 @@ public class ScrollingPixmap : SKPixmap
     GCHandle _pinnedBufferHandle;
     int _width;
     int _height;
-    const int AddrSize = 4;
+    const int PixelBytes = 4;
 
     public ScrollingPixmap(int width, int height, SKColor? initColor)
     {
@@ -63,7 +63,7 @@ public class ScrollingPixmap : SKPixmap
     {
         // The offset is in rows and each pixel is 4 bytes: row 3 of width 100 starts 1200 bytes
         // in.
-        return nint.Add(_pinnedBufferHandle.AddrOfPinnedObject(), _offset * Width * AddrSize);
+        return nint.Add(_pinnedBufferHandle.AddrOfPinnedObject(), _offset * Width * PixelBytes);
     }
 
     protected override void Dispose(bool disposing)
