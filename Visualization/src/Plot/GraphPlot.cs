@@ -60,8 +60,8 @@ public class GraphPlot : PlotBase
         SKPoint prev = this.Data[xMinIndex];
         // Sum and count of the Y values merged since the last drawn point, and the X of the last
         // one merged.
-        float averagedPrevY = 0;
-        int averaging = 0;
+        float averagedYSum = 0;
+        int averagedCount = 0;
         float averagedLastX = 0;
 
         for (int i = xMinIndex + 1; i < this.Data.Length; i++)
@@ -73,24 +73,24 @@ public class GraphPlot : PlotBase
             // If points are within MinimumPixelDistance, average them
             if (renderer.XAxisRenderer.CanvasDistance(this.Data[i].X, prev.X) < MinimumPixelDistance)
             {
-                averagedPrevY += this.Data[i].Y;
-                averaging++;
+                averagedYSum += this.Data[i].Y;
+                averagedCount++;
                 averagedLastX = this.Data[i].X;
             }
             else
             {
-                if (averaging > 0)
+                if (averagedCount > 0)
                 {
                     // Smooth the averaged point with the new point
-                    averagedPrevY += this.Data[i].Y;
-                    averaging++;
+                    averagedYSum += this.Data[i].Y;
+                    averagedCount++;
                     // The merged point sits at the X of the closing sample, with the mean Y:
                     // merging 2, 4 and a closing 6 gives Y = 4.
-                    SKPoint smoothedPrev = new SKPoint(this.Data[i].X, averagedPrevY / averaging);
+                    SKPoint smoothedPrev = new SKPoint(this.Data[i].X, averagedYSum / averagedCount);
                     renderer.DrawLineData(prev, smoothedPrev);
                     prev = smoothedPrev;
-                    averagedPrevY = 0;
-                    averaging = 0;
+                    averagedYSum = 0;
+                    averagedCount = 0;
                 }
                 else
                 {
@@ -101,8 +101,8 @@ public class GraphPlot : PlotBase
         }
         // A group still merging when the data ends has no closing sample, so it is drawn at the
         // X of its last sample.
-        if (averaging > 0)
-            renderer.DrawLineData(prev, new SKPoint(averagedLastX, averagedPrevY / averaging));
+        if (averagedCount > 0)
+            renderer.DrawLineData(prev, new SKPoint(averagedLastX, averagedYSum / averagedCount));
     }
 
     private int GetStartXIndex()
