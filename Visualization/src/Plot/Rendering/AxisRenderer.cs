@@ -40,7 +40,7 @@ public class AxisRenderer : IAxisRenderer
     public float LabeledGridLineExtension = 20;
 
     public bool ShowLabelUnit { get; set; } = false;
-    public int LabelMetricOrder { get; set; } = 0;
+    public int LabelMetricOrder { get; set; } = MetricOrder.None;
     /// <summary>
     /// The unit suffix is added only when ShowLabelUnit is false, because the labels then show bare
     /// numbers.
@@ -91,20 +91,20 @@ public class AxisRenderer : IAxisRenderer
     {
         get
         {
-            float x = 0;
+            float size = 0;
             if (_axis.Orientation.IsHorizontal())
             {
                 // Horizontal axes stack their labels and name vertically, so label height counts,
                 // plus the line extension.
-                x += ShowLabels ? LabelPaint.TextSize * 1.5f + LabeledGridLineExtension : 0;
-                x += ShowName ? NamePaint.TextSize * 1.5f : 0;
+                size += ShowLabels ? LabelPaint.TextSize * 1.5f + LabeledGridLineExtension : 0;
+                size += ShowName ? NamePaint.TextSize * 1.5f : 0;
             }
             else
             {
-                x += ShowLabels ? MaxLabeledTextWidth + LabeledGridLineExtension : 0;
-                x += ShowName ? NamePaint.TextSize * 1.5f : 0;
+                size += ShowLabels ? MaxLabeledTextWidth + LabeledGridLineExtension : 0;
+                size += ShowName ? NamePaint.TextSize * 1.5f : 0;
             }
-            return x;
+            return size;
         }
     }
 
@@ -200,8 +200,7 @@ public class AxisRenderer : IAxisRenderer
             {
                 // Minor lines between major ones, such as 0.2, 0.4, 0.6 and 0.8 for a step of 1
                 // with divisor 5.
-                float nextValAdded = (float)(v + i * divisorDataValue);
-                AddGridLineIfInView(innerGridLines, nextValAdded, false);
+                AddGridLineIfInView(innerGridLines, (float)(v + i * divisorDataValue), false);
             }
         }
         return innerGridLines;
@@ -226,8 +225,7 @@ public class AxisRenderer : IAxisRenderer
             // Draw minor grid lines in between (as multiples of the labeled lines, e.g. 200, 300 between 100 and 1000)
             for (int j = 2; j < 10; j++)
             {
-                float value = power * j;
-                AddGridLineIfInView(gridLines, value, false);
+                AddGridLineIfInView(gridLines, power * j, false);
             }
             // Draw a labeled grid line at 3 times the power if the canvas distance between two powers of ten is large enough
             float canvasDistance = CanvasDistance(power, power * 10);
@@ -324,17 +322,17 @@ public class AxisRenderer : IAxisRenderer
     }
     public void DrawGridLines(List<GridLine> dataValues, bool drawLabeled)
     {
-        foreach (GridLine m in dataValues)
+        foreach (GridLine gridLine in dataValues)
         {
             // Calls with drawLabeled false draw only minor lines, and calls with true draw only
             // labeled lines and their text.
-            if (m.Labeled & drawLabeled) // Labeled gridlines
+            if (gridLine.Labeled & drawLabeled) // Labeled gridlines
             {
-                DrawGridLineData(m.DataValue, MajorLinePaint, LabeledGridLineExtension);
-                DrawLabelData(m.DataValue);
+                DrawGridLineData(gridLine.DataValue, MajorLinePaint, LabeledGridLineExtension);
+                DrawLabelData(gridLine.DataValue);
             }
-            else if (!m.Labeled && !(drawLabeled))
-                DrawGridLineData(m.DataValue, MinorLinePaint);
+            else if (!gridLine.Labeled && !(drawLabeled))
+                DrawGridLineData(gridLine.DataValue, MinorLinePaint);
         }
     }
     public void DrawGridLineData(float dataValue, SKPaint paint, float lineExtension = 0)
@@ -347,12 +345,12 @@ public class AxisRenderer : IAxisRenderer
         float end = _plotRenderer.ViewToCanvas.MapValue(1, _axis.Orientation.GetPerpendicular());
         // Labeled lines start that many pixels beyond the plot edge, under the labels; for minor
         // lines the extension is 0.
-        float measuredEnd = origin + (_axis.Orientation.IsHorizontal() ? lineExtension : -lineExtension);
+        float extendedOrigin = origin + (_axis.Orientation.IsHorizontal() ? lineExtension : -lineExtension);
 
         if (_axis.Orientation.IsHorizontal())
-            _plotRenderer.Canvas.DrawLine(new SKPoint(v, measuredEnd), new SKPoint(v, end), paint);
+            _plotRenderer.Canvas.DrawLine(new SKPoint(v, extendedOrigin), new SKPoint(v, end), paint);
         else
-            _plotRenderer.Canvas.DrawLine(new SKPoint(measuredEnd, v), new SKPoint(end, v), paint);
+            _plotRenderer.Canvas.DrawLine(new SKPoint(extendedOrigin, v), new SKPoint(end, v), paint);
 
     }
     protected void DrawLabelData(float dataValue)
