@@ -50,6 +50,6 @@ namespace Visualization.Plot.Rendering
         SKMatrix NormToCanvas { get; }
         SKMatrix CanvasToNorm { get; }
         SKPoint DataToNorm(SKPoint dataPoint);
-        SKPoint NormToData(SKPoint dataPoint);
+        SKPoint NormToData(SKPoint normPoint);
     }
 }

@@ -213,8 +213,8 @@ public class PlotRenderer : IPlotRenderer
         if (outsideLogScaleBounds)
             return false;
 
-        SKPoint normalizedPoint = NormToView.MapPoint(DataToNorm(dataPoint));
-        return normalizedPoint.X >= 0 && normalizedPoint.Y >= 0 && normalizedPoint.X <= 1 && normalizedPoint.Y <= 1;
+        SKPoint viewPoint = NormToView.MapPoint(DataToNorm(dataPoint));
+        return viewPoint.X >= 0 && viewPoint.Y >= 0 && viewPoint.X <= 1 && viewPoint.Y <= 1;
     }
     /// <summary>
     /// Check if the data point on the given axis is inside the view
