@@ -56,7 +56,7 @@ namespace Visualization.Data
         /// No metric orders array, for units which don't support different metric orders (such as Decibel)
         /// This array only contains 0
         /// </summary>
-        public static readonly int[] NoOrders = [0];
+        public static readonly int[] NoOrders = [MetricOrder.None];
         /// <summary>
         /// All possible metric orders
         /// </summary>

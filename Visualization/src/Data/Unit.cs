@@ -45,7 +45,7 @@ namespace Visualization.Data
         /// <param name="targetUnit">The unit which the value is converted to</param>
         /// <returns>The value converted to the targeted unit</returns>
         /// <exception cref="ArgumentException">Thrown when either this unit, or the target unit has no quantified measurement</exception>
-        public float ConvertValue(float val, Unit targetUnit)
+        public float ConvertValue(float value, Unit targetUnit)
         {
             var quantitiesTargetUnit = Quantities.FindQuantitiesForUnit(targetUnit);
             var myQuantityTypes = Quantities.FindQuantitiesForUnit(this);
@@ -58,7 +58,7 @@ namespace Visualization.Data
                 throw new ArgumentException("Cannot find conversion to the specified unit");
             }
 
-            return val * ConversionFactorToBaseUnit / targetUnit.ConversionFactorToBaseUnit;
+            return value * ConversionFactorToBaseUnit / targetUnit.ConversionFactorToBaseUnit;
         }
 
         public string ValueToString(float val, string format = null)
@@ -78,7 +78,7 @@ namespace Visualization.Data
             var availableOrders = SupportedMetricOrders.Where(o => o <= order);
             // Falls back to order 0 when no supported order is low enough, so the value is printed
             // unscaled.
-            if (availableOrders.Count() == 0) return 0;
+            if (availableOrders.Count() == 0) return MetricOrder.None;
             return availableOrders.Max();
         }
     }
