@@ -116,7 +116,7 @@ namespace Visualization.Plot.PlotTypes
             float normalized = range == 0 ? 0 : (value - ZAxis.Minimum) / range;
             // Example: with Minimum 0 and Maximum 10, a value of 5 gives 0.5 * 255 = 127.5,
             // truncated to index 127.
-            int index = (int)Math.Max(0, Math.Min(255, normalized * byte.MaxValue));
+            int index = (int)Math.Max(0, Math.Min(byte.MaxValue, normalized * byte.MaxValue));
             return ColorMap[index];
         }
 
