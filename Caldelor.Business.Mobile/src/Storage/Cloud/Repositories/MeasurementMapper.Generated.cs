@@ -48,7 +48,7 @@ public static partial class MeasurementMapper
     private static partial Data.Models.Coordinates MapToCoordinates(Presentation.MobileWebApi.DTO.Measurement.CoordinatesDTO source);
     private static partial Data.Models.Survey.CompletedSurvey MapToCompletedSurvey(Presentation.MobileWebApi.DTO.Survey.CompletedSurveyDTO source);
     private static partial Data.Models.Survey.CompletedSurveyQuestion MapToCompletedSurveyQuestion(Presentation.MobileWebApi.DTO.Survey.CompletedSurveyQuestionDTO source);
-    private static partial System.Collections.Generic.List<Data.Models.Survey.CompletedSurveyQuestion> MapToList1(System.Collections.Generic.ICollection<Presentation.MobileWebApi.DTO.Survey.CompletedSurveyQuestionDTO> source);
+    private static partial System.Collections.Generic.List<Data.Models.Survey.CompletedSurveyQuestion> MapToList(System.Collections.Generic.ICollection<Presentation.MobileWebApi.DTO.Survey.CompletedSurveyQuestionDTO> source);
     /// <summary>
     /// This is the counterpart of MapToString. Strings read back from the service have to match
     /// current SurveyQuestionType member names.
