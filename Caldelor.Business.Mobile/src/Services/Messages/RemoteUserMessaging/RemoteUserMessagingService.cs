@@ -30,21 +30,18 @@ namespace Caldelor.Business.Mobile.Services.Messages.RemoteUserMessaging
         /// </summary>
         public async Task CheckRemoteMessagesAsync()
         {
-            bool value = _configService.GetValue(ConfigurationKeys.Message.Maintenance.ShowMaintenanceMessage, false);
-            bool value2 = _configService.GetValue(ConfigurationKeys.Message.Popup.ShowPopupMessage, false);
-            bool value3 = _configService.GetValue(ConfigurationKeys.Message.RequestPushNotificationPopup.ShowPushNotificationRequest, false);
-            bool flag = value;
-            bool flag2 = value2;
-            bool flag3 = value3;
-            if (flag3)
+            bool showMaintenanceMessage = _configService.GetValue(ConfigurationKeys.Message.Maintenance.ShowMaintenanceMessage, false);
+            bool showPopupMessage = _configService.GetValue(ConfigurationKeys.Message.Popup.ShowPopupMessage, false);
+            bool showPushNotificationRequest = _configService.GetValue(ConfigurationKeys.Message.RequestPushNotificationPopup.ShowPushNotificationRequest, false);
+            if (showPushNotificationRequest)
             {
                 CommunicateRequestPushNotificationPopupMessage();
             }
-            if (flag)
+            if (showMaintenanceMessage)
             {
                 CommunicateMaintenanceMessage();
             }
-            else if (flag2)
+            else if (showPopupMessage)
             {
                 CommunicatePopupMessage();
             }
@@ -94,15 +91,15 @@ namespace Caldelor.Business.Mobile.Services.Messages.RemoteUserMessaging
         private void CommunicateMaintenanceMessage()
         {
             // The text is null when the key is unset, and the message is still sent.
-            string value = _configService.GetValue<string>(ConfigurationKeys.Message.Maintenance.MessageText, null);
-            WeakReferenceMessenger.Default.Send(new MaintenanceMessage(value));
+            string messageText = _configService.GetValue<string>(ConfigurationKeys.Message.Maintenance.MessageText, null);
+            WeakReferenceMessenger.Default.Send(new MaintenanceMessage(messageText));
         }
 
         private void CommunicatePopupMessage()
         {
-            string value = _configService.GetValue<string>(ConfigurationKeys.Message.Popup.MessageTitle, null);
-            string value2 = _configService.GetValue<string>(ConfigurationKeys.Message.Popup.MessageContent, null);
-            WeakReferenceMessenger.Default.Send(new PopupMessage(value, value2));
+            string title = _configService.GetValue<string>(ConfigurationKeys.Message.Popup.MessageTitle, null);
+            string content = _configService.GetValue<string>(ConfigurationKeys.Message.Popup.MessageContent, null);
+            WeakReferenceMessenger.Default.Send(new PopupMessage(title, content));
         }
 
         private void InitializePolling()
@@ -128,10 +125,8 @@ namespace Caldelor.Business.Mobile.Services.Messages.RemoteUserMessaging
 
         private void CommunicateRequestPushNotificationPopupMessage()
         {
-            string value = _configService.GetValue<string>(ConfigurationKeys.Message.RequestPushNotificationPopup.RequestPushNotificationTitle, null);
-            string value2 = _configService.GetValue<string>(ConfigurationKeys.Message.RequestPushNotificationPopup.RequestPushNotificationDescription, null);
-            string title = value;
-            string description = value2;
+            string title = _configService.GetValue<string>(ConfigurationKeys.Message.RequestPushNotificationPopup.RequestPushNotificationTitle, null);
+            string description = _configService.GetValue<string>(ConfigurationKeys.Message.RequestPushNotificationPopup.RequestPushNotificationDescription, null);
             WeakReferenceMessenger.Default.Send(new RequestPushNotificationPopupMessage(title, description));
         }
     }
