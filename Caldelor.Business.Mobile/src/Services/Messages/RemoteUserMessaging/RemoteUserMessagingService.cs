@@ -106,7 +106,7 @@ namespace Caldelor.Business.Mobile.Services.Messages.RemoteUserMessaging
         {
             // Fires every 60 seconds; the first check happens only after the first interval, not
             // at construction.
-            _pollingTimer = new Timer(60000.0);
+            _pollingTimer = new Timer(_timerInterval);
             // The async handler runs on a timer thread and its exceptions are not observed by the
             // caller.
             _pollingTimer.Elapsed += async delegate
