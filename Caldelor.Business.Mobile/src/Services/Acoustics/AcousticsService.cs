@@ -18,25 +18,24 @@ namespace Caldelor.Business.Mobile.Services.Acoustics
             float[] input = recording.Data;
             // The filter is sized to the full recording length.
             AWeightedFilter aWeightedFilter = new AWeightedFilter(recording.Data.Length);
-            float[] array = aWeightedFilter.Process(input);
+            float[] aWeightedData = aWeightedFilter.Process(input);
             // 2E-05 is the reference pressure in pascals (20 µPa) used for sound pressure levels.
-            double num = 2E-05;
+            double pRef = 2E-05;
             int samplesPerWindow = 512;
             // Windows of 512 samples overlap by half, advancing 256 samples each step.
             int samplesBetweenWindows = 256;
-            double pRef = num;
-            double leq = _soundLevelProcessor.CalculateLeq(array, pRef, samplesPerWindow, samplesBetweenWindows);
+            double leq = _soundLevelProcessor.CalculateLeq(aWeightedData, pRef, samplesPerWindow, samplesBetweenWindows);
             // Time constants of 0.125 s and 1 s are the standard Fast and Slow weightings, which
             // give the F and S maxima and minima.
-            double[] runningTimeWeightedLeq = _soundLevelProcessor.GetRunningTimeWeightedLeq(array, recording.SampleRate, 0.125);
-            double[] runningTimeWeightedLeq2 = _soundLevelProcessor.GetRunningTimeWeightedLeq(array, recording.SampleRate, 1.0);
+            double[] fastRunningLeqValues = _soundLevelProcessor.GetRunningTimeWeightedLeq(aWeightedData, recording.SampleRate, 0.125);
+            double[] slowRunningLeqValues = _soundLevelProcessor.GetRunningTimeWeightedLeq(aWeightedData, recording.SampleRate, 1.0);
             return new Data.Models.Acoustics
             {
                 LAeq = leq,
-                LAFmax = runningTimeWeightedLeq.Max(),
-                LAFmin = runningTimeWeightedLeq.Min(),
-                LASmax = runningTimeWeightedLeq2.Max(),
-                LASmin = runningTimeWeightedLeq2.Min()
+                LAFmax = fastRunningLeqValues.Max(),
+                LAFmin = fastRunningLeqValues.Min(),
+                LASmax = slowRunningLeqValues.Max(),
+                LASmin = slowRunningLeqValues.Min()
             };
         }
     }
