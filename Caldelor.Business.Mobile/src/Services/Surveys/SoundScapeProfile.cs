@@ -16,9 +16,9 @@ namespace Caldelor.Business.Mobile.Services.Surveys
         /// </summary>
         public SoundScapeProfile(SoundScapeDimensionsInput input)
         {
-            float num = (float)Math.Sqrt(0.5);
-            _point.X = 0.5f * (input.Pleasantness + num * (input.Livelyness + input.Calmness));
-            _point.Y = 0.5f * (input.Eventfulness + num * (input.Livelyness - input.Calmness));
+            float diagonalWeight = (float)Math.Sqrt(0.5);
+            _point.X = 0.5f * (input.Pleasantness + diagonalWeight * (input.Livelyness + input.Calmness));
+            _point.Y = 0.5f * (input.Eventfulness + diagonalWeight * (input.Livelyness - input.Calmness));
         }
 
         private SoundScapeProfileQuadrant GetQuadrant()
