@@ -46,10 +46,10 @@ namespace Caldelor.Business.Mobile.Services.Measurements
         {
             Validator.ValidateObject(measurement, new ValidationContext(measurement), 
                     validateAllProperties: true);
-            Measurement measurement2 = await _cloudMeasurementRepository.PostMeasurementAsync(measurement);
+            Measurement uploadedMeasurement = await _cloudMeasurementRepository.PostMeasurementAsync(measurement);
             // Only the cloud id is copied back; the local record is then updated so the id
             // survives restarts.
-            measurement.CloudId = measurement2.CloudId;
+            measurement.CloudId = uploadedMeasurement.CloudId;
             _localMeasurementRepository.UpdateMeasurement(measurement);
             return measurement;
         }
