@@ -278,7 +278,7 @@ namespace Caldelor.Business.Mobile.ViewModels.Calibration
 
         private void FinishCalibration()
         {
-            _analyticsService.SetUserProperty("has_completed_calibration", "1");
+            _analyticsService.SetUserProperty(UserProperties.HasCompletedCalibration, "1");
             
             // Without a reference meter, 40 is used as the reference level.
             if (!hasSPLMeter)
