@@ -135,8 +135,7 @@ public partial class RecorderControlViewModel: BaseViewModel
             if (VisualBlockSPLValues.Count < NumberOfVisualBlocks)
             {
                 // if this is the final backing value of the block, average it into VisualBlockSPLValues
-                float newValue = _currentVisualBlockSPLValues.Average();
-                VisualBlockSPLValues.Add(newValue) ;
+                VisualBlockSPLValues.Add(_currentVisualBlockSPLValues.Average());
                 _currentVisualBlockSPLValues.Clear();
             }
         }
