@@ -91,12 +91,12 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     {
         var options = ViewModel.CurrentSurvey.CurrentQuestion.Options;
 
-        var sum = options.Count - 1;
-        for (int i = 0; i <= sum; i++)
+        var lastIndex = options.Count - 1;
+        for (int i = 0; i <= lastIndex; i++)
         {
             var grid = CreateOptionGridLayout();
 
-            var option = options[sum - i];
+            var option = options[lastIndex - i];
 
             var button = CreateOptionButton(option);
 
@@ -224,7 +224,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     {
         var sliderLayout = CreateLikertItemLayout();
 
-        var percentage = CreateLabelText(ViewModel.CurrentSurvey.CurrentQuestion.Options[0] + " - " +
+        var caption = CreateLabelText(ViewModel.CurrentSurvey.CurrentQuestion.Options[0] + " - " +
                                          ViewModel.CurrentSurvey.CurrentQuestion.Options[^1]);
 
         var slider = CreateSlider();
@@ -241,11 +241,11 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
         // Options[1]) instead of the min and max labels, and it is shown in bold.
         if ((int)slider.Maximum == 2)
         {
-            percentage = CreateLabelBoldText(ViewModel.CurrentSurvey.CurrentQuestion.Options[rangeNumbers - 2] + " - "
+            caption = CreateLabelBoldText(ViewModel.CurrentSurvey.CurrentQuestion.Options[rangeNumbers - 2] + " - "
                                            + ViewModel.CurrentSurvey.CurrentQuestion.Options[rangeNumbers - 1]);
         }
 
-        sliderLayout.Add(percentage);
+        sliderLayout.Add(caption);
         sliderLayout.Add(slider);
 
         QuestionsLayout.Add(sliderLayout);
@@ -272,27 +272,27 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             ViewModel.ContinueCommand.Execute(null);
         };
 
-        var satisfactionPercentage1 = CreateSatisfactionButton("😡", SatisfactionRating.Very_Unsatisfied, ratingSelected);
-        var satisfactionPercentage2 = CreateSatisfactionButton("🙁", SatisfactionRating.Unsatisfied, ratingSelected);
-        var satisfactionPercentage3 = CreateSatisfactionButton("😑", SatisfactionRating.Neutral, ratingSelected);
-        var satisfactionPercentage4 = CreateSatisfactionButton("🙂", SatisfactionRating.Satisfied, ratingSelected);
-        var satisfactionPercentage5 = CreateSatisfactionButton("😀", SatisfactionRating.Very_Satisfied, ratingSelected);
+        var veryUnsatisfiedButton = CreateSatisfactionButton("😡", SatisfactionRating.Very_Unsatisfied, ratingSelected);
+        var unsatisfiedButton = CreateSatisfactionButton("🙁", SatisfactionRating.Unsatisfied, ratingSelected);
+        var neutralButton = CreateSatisfactionButton("😑", SatisfactionRating.Neutral, ratingSelected);
+        var satisfiedButton = CreateSatisfactionButton("🙂", SatisfactionRating.Satisfied, ratingSelected);
+        var verySatisfiedButton = CreateSatisfactionButton("😀", SatisfactionRating.Very_Satisfied, ratingSelected);
 
         var firstRowLayout = CreateHorizontalLayout();
-        firstRowLayout.Add(satisfactionPercentage1);
-        firstRowLayout.Add(satisfactionPercentage2);
-        firstRowLayout.Add(satisfactionPercentage3);
-        firstRowLayout.Add(satisfactionPercentage4);
-        firstRowLayout.Add(satisfactionPercentage5);
+        firstRowLayout.Add(veryUnsatisfiedButton);
+        firstRowLayout.Add(unsatisfiedButton);
+        firstRowLayout.Add(neutralButton);
+        firstRowLayout.Add(satisfiedButton);
+        firstRowLayout.Add(verySatisfiedButton);
 
-        var unsatisfactedLabel = CreateLabelText(Localization.Poor_Rating_Text);
-        unsatisfactedLabel.HorizontalOptions = LayoutOptions.Start;
+        var unsatisfiedLabel = CreateLabelText(Localization.Poor_Rating_Text);
+        unsatisfiedLabel.HorizontalOptions = LayoutOptions.Start;
 
-        var satisfactedLabel = CreateLabelText(Localization.Awesome_Rating_Text);
-        satisfactedLabel.HorizontalOptions = LayoutOptions.End;
+        var satisfiedLabel = CreateLabelText(Localization.Awesome_Rating_Text);
+        satisfiedLabel.HorizontalOptions = LayoutOptions.End;
 
         QuestionsLayout.Add(firstRowLayout);
-        QuestionsLayout.Add(CreateLabelContainerLayout(unsatisfactedLabel, satisfactedLabel));
+        QuestionsLayout.Add(CreateLabelContainerLayout(unsatisfiedLabel, satisfiedLabel));
     }
     private void AddTextMultipleSurveyAnswer(string? question)
     {
