@@ -165,7 +165,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
                         var otherEntry = new CustomEntry
                         {
-                            Placeholder = Caldelor.Presentation.Mobile.Resources.Localization.Localization.Custom_Entry_Placeholder,
+                            Placeholder = Localization.Custom_Entry_Placeholder,
                             WidthRequest = 300,
                             HeightRequest = 100,
                             Keyboard = Keyboard.Text,
@@ -298,7 +298,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     {
         var textEntry = new CustomEntry
         {
-            Placeholder = Caldelor.Presentation.Mobile.Resources.Localization.Localization.Custom_Entry_Placeholder,
+            Placeholder = Localization.Custom_Entry_Placeholder,
             WidthRequest = 300,
             HeightRequest = 50,
             Keyboard = Keyboard.Text
@@ -412,7 +412,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
                     {
                         var otherEntry = new CustomEntry
                         {
-                            Placeholder = Caldelor.Presentation.Mobile.Resources.Localization.Localization.Custom_Entry_Placeholder,
+                            Placeholder = Localization.Custom_Entry_Placeholder,
                             WidthRequest = 300,
                             HeightRequest = 100,
                             Keyboard = Keyboard.Text

@@ -294,8 +294,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
         var skipLabel = new Label
         {
-            Text = Caldelor.Presentation.Mobile.Resources.Localization.Localization
-        .Button_Skip_Title
+            Text = Localization.Button_Skip_Title
         };
         Grid.SetRow(skipLabel, 6);
         skipLabel.SetBinding(
