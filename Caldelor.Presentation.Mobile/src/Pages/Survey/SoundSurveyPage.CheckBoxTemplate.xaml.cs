@@ -131,12 +131,12 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
             grid.Children.Add(checkbox);
 
-            var lb = new ContentPresenter
+            var contentPresenter = new ContentPresenter
             {
                 VerticalOptions = LayoutOptions.CenterAndExpand
             };
-            Grid.SetColumn(lb, 1);
-            grid.Children.Add(lb);
+            Grid.SetColumn(contentPresenter, 1);
+            grid.Children.Add(contentPresenter);
 
             return grid;
         });

@@ -243,7 +243,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
         };
         Grid.SetRow(ContinueDisabledSurveyButton, 5);
         ContinueDisabledSurveyButton.SetDynamicResource(VisualElement.StyleProperty, "DisabledButtonStyle");
-        var multiBindingDisableds = new MultiBinding
+        var multiBindingDisabled = new MultiBinding
         {
             Converter = (VariableMultiValueConverter)Resources["AllTrue"],
             Bindings =
@@ -262,7 +262,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
         ContinueDisabledSurveyButton.SetBinding(
             CustomButton.IsVisibleProperty,
-            multiBindingDisableds
+            multiBindingDisabled
         );
 
         FinishButton = new CustomButton
