@@ -57,10 +57,10 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             // Detach before attaching, so a context set again leaves the handler subscribed once.
             ViewModel.PropertyChanged -= ViewModelPropertyChanged;
             ViewModel.PropertyChanged += ViewModelPropertyChanged;
-            // The question is built inside the animation, so the container is reset right
-            // afterwards to be fully visible and unshifted.
-            AnimateQuestionCreation();
-            // Ensure initial state after animation
+            // The current step is built first; the container is reset right afterwards to be
+            // fully visible and unshifted.
+            BuildCurrentStep();
+            // Ensure initial state after building
             if (Question != null)
             {
                 Question.TranslationX = 0;
@@ -122,7 +122,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
             grid.Add(button);
 
-            var optionText = AddOptionText(option);
+            var optionText = CreateOptionLabel(option);
             grid.Add(optionText, 1);
 
             QuestionsLayout.Add(grid);
@@ -210,7 +210,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
             grid.Add(button);
 
-            var label = AddOptionText(option);
+            var label = CreateOptionLabel(option);
             grid.Add(label, 1);
 
             QuestionsLayout.Add(grid);
@@ -371,7 +371,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             // shuffle puts it in.
             if (option != ViewModel.CurrentSurvey.CurrentQuestion.Options.LastOrDefault())
             {
-                var label = AddOptionText(option);
+                var label = CreateOptionLabel(option);
 
                 label.HorizontalOptions = LayoutOptions.Center;
 
@@ -468,7 +468,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
             if (option != currentOptions.LastOrDefault())
             {
-                var label = AddOptionText(option);
+                var label = CreateOptionLabel(option);
 
                 label.HorizontalOptions = LayoutOptions.Center;
 

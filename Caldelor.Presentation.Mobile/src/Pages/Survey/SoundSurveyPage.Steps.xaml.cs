@@ -37,7 +37,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     public SoundSurveyPage()
     {
         InitializeComponent();
-        AnimateQuestionCreation();
+        BuildCurrentStep();
     }
 
     protected override void OnAppearing()
@@ -88,7 +88,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
         }
     }
 
-    private void HandleStepChanged(object? sender, EventArgs e) => RunOnMainThread(AnimateQuestionCreation);
+    private void HandleStepChanged(object? sender, EventArgs e) => RunOnMainThread(BuildCurrentStep);
 
     /// <summary>
     /// Finishing the survey closes the modal the survey was opened in.
@@ -114,7 +114,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     /// Builds the current step: the recorder in the measurement step, else the current question.
     /// Called once from the base constructor before the page exists, which is skipped.
     /// </summary>
-    private void AnimateQuestionCreation()
+    private void BuildCurrentStep()
     {
         if (QuestionsLayout == null)
         {
@@ -212,7 +212,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
         return checkBox;
     }
 
-    private static Label AddOptionText(string option) => CreateStyledLabel(option, "LabelStyle");
+    private static Label CreateOptionLabel(string option) => CreateStyledLabel(option, "LabelStyle");
 
     private static Label CreateLabelText(string text) => CreateStyledLabel(text, "LabelStyle");
 
