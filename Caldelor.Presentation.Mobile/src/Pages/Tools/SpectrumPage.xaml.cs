@@ -16,7 +16,7 @@ public partial class SpectrumPage : BaseContentPage<SpectrumViewModel>
 
 		// Start the spectrum view on every appearance; OnDisappearing deactivates it, so returning
 		// to the page must reactivate it.
-		spectrogram.OnActivate();
+		spectrum.OnActivate();
 
 		this.ShowCalibrationPromptIfNeeded();
 	}
@@ -26,6 +26,6 @@ public partial class SpectrumPage : BaseContentPage<SpectrumViewModel>
 		base.OnDisappearing();
 
 		// Stop the spectrum when leaving the page, paired with the OnActivate call in OnAppearing.
-		spectrogram.OnDeactivate();
+		spectrum.OnDeactivate();
 	}
 }
