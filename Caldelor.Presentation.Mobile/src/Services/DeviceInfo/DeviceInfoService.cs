@@ -35,7 +35,7 @@ public class DeviceInfoService : IDeviceInfoService
             if (existingDeviceId == null)
             {
                 existingDeviceId = Guid.NewGuid().ToString();
-                await SetAsync("device_id", existingDeviceId);
+                await SetAsync(deviceIdKey, existingDeviceId);
             }
 
             return existingDeviceId;
