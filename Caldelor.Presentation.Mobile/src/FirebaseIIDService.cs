@@ -34,7 +34,6 @@ public class FirebaseIIDService : FirebaseMessagingService
         if (notification == null) return;
         string title = notification.Title;
         string body = notification.Body;
-        var _pushNotification = ServiceHelper.GetService<IPushNotificationManager>();
-        _pushNotification.HandlePushMessage(title, body);
+        ServiceHelper.GetService<IPushNotificationManager>().HandlePushMessage(title, body);
     }
 }

@@ -33,7 +33,6 @@ public class VariantView : ContentView
     /// </summary>
     public VariantView()
 	{
-		var visibilityProperty = IsVisibleProperty;
         // Visible only when both checks pass: Variant must match the current variant and
         // NotVariant must not.
         var multiBinding = new MultiBinding
@@ -46,6 +45,6 @@ public class VariantView : ContentView
             Converter = new AllTrueMultiConverter()
         };
 
-        SetBinding(visibilityProperty, multiBinding);
+        SetBinding(IsVisibleProperty, multiBinding);
 	}
 }

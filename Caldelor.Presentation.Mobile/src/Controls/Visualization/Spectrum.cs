@@ -36,8 +36,7 @@ public class Spectrum : ContentView, IActivatableViewModel
 
     private static void OnSpectrumDataChanged(BindableObject bindable, object oldValue, object newValue)
     {
-        var spectrum = (Spectrum) bindable;
-        spectrum.SpectrumDataUpdated();
+        ((Spectrum) bindable).SpectrumDataUpdated();
     }
     
     //Method to set values if the data has changed
