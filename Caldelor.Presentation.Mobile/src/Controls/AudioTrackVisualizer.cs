@@ -239,7 +239,7 @@ public class AudioTrackVisualizer : FlexLayout
         float animationTime = 1.25f * Duration * 1000 / MaxSampleCount;
 
         // Update the corner radius, so the ends are always perfect half-circles
-        view.CornerRadius = new CornerRadius(5 * (double)(NeutralHeight / height));
+        view.CornerRadius = new CornerRadius(5 * (NeutralHeight / height));
 
         // "Stretch" the height to the target height
         double animationTarget = height / view.HeightRequest;

@@ -38,7 +38,7 @@ public partial class LabeledValue : VerticalStackLayout
     {
         // PropertyChanged fires for every label property, so only width changes trigger a
         // re-measure.
-        if (e.PropertyName == $"{nameof(ValueLabel.Width)}")
+        if (e.PropertyName == nameof(ValueLabel.Width))
         {
             // Measure the caption against the reading's width plus 50, so a wide caption wraps
             // instead of stretching the control. For example, a reading 120 wide caps the caption
