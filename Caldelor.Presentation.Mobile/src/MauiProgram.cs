@@ -37,7 +37,7 @@ public static class MauiProgram
 {
     public static MauiApp CreateMauiApp()
     {
-        MauiAppBuilder mauiApp = MauiApp.CreateBuilder()
+        MauiAppBuilder builder = MauiApp.CreateBuilder()
             .UseMauiApp<App>()
             .UseMauiCommunityToolkit()
             .UseSkiaSharp()
@@ -72,17 +72,17 @@ public static class MauiProgram
         
         // Settings must be bound before the services that consume the cloud configuration are
         // registered.
-        mauiApp.ConfigureAppSettings();
+        builder.ConfigureAppSettings();
         
-        mauiApp.RegisterPlatformSpecificDependencies();
+        builder.RegisterPlatformSpecificDependencies();
 
-        Dependencies.RegisterDependencies(mauiApp.Services);
+        Dependencies.RegisterDependencies(builder.Services);
 
-        mauiApp.RegisterLifecycleEvents();
+        builder.RegisterLifecycleEvents();
         
         // ServiceHelper can only be initialized with the built provider, and the sync service is
         // resolved through ServiceHelper, so these three steps must keep this order.
-        var builtMauiApp = mauiApp.Build();
+        var builtMauiApp = builder.Build();
         ServiceHelper.Initialize(builtMauiApp.Services);
 
         InitializeMeasurementSyncService();
