@@ -50,7 +50,7 @@ public partial class LandingPage : BaseContentPage<LandingPageViewModel>
             ViewModel.ShowSurveyButton = true;
         }
         
-        ViewModel.OpenToolPageRequested += HandleContinue;
+        ViewModel.OpenToolPageRequested += HandleOpenToolPage;
         ViewModel.OpenWebPageRequested += HandleOpenWebPage;
         ViewModel.OpenCalibrationRequested += HandleOpenCalibration;
         ViewModel.StartSurveyRequested += HandleStartSurvey;
@@ -61,7 +61,7 @@ public partial class LandingPage : BaseContentPage<LandingPageViewModel>
     {
         base.OnDisappearing();
         
-        ViewModel.OpenToolPageRequested -= HandleContinue;
+        ViewModel.OpenToolPageRequested -= HandleOpenToolPage;
         ViewModel.OpenWebPageRequested -= HandleOpenWebPage;
         ViewModel.OpenCalibrationRequested -= HandleOpenCalibration;
         ViewModel.StartSurveyRequested -= HandleStartSurvey;
@@ -79,7 +79,7 @@ public partial class LandingPage : BaseContentPage<LandingPageViewModel>
         }
     }
 
-    private void HandleContinue(object sender, LandingPageViewModel.ToolPageTypeEventArgs args)
+    private void HandleOpenToolPage(object sender, LandingPageViewModel.ToolPageTypeEventArgs args)
     {
         if (_parentHomePage != null)
         {
