@@ -16,7 +16,7 @@ public class AudioTrackVisualizer : FlexLayout
     /// </summary>
     public static readonly BindableProperty SamplesProperty = BindableProperty.Create(
         nameof(Samples), typeof(ObservableCollection<float>), typeof(AudioTrackVisualizer), null, BindingMode.OneWay,
-        propertyChanged: HandleSamplesCollectionChanged);
+        propertyChanged: HandleSamplesPropertyChanged);
 
     /// <summary>
     /// Changing any layout property rebuilds the bars at neutral height, so sample values already
@@ -93,7 +93,7 @@ public class AudioTrackVisualizer : FlexLayout
         _inactiveElementBrush = new SolidColorBrush(Helpers.ColorHelper.PrimaryLightUnselected);
     }
 
-    private static void HandleSamplesCollectionChanged(BindableObject bindable, object oldValue, object newValue)
+    private static void HandleSamplesPropertyChanged(BindableObject bindable, object oldValue, object newValue)
     {
         if (bindable is AudioTrackVisualizer visualizer)
         {
