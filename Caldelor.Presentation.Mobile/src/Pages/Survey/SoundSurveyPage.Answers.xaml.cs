@@ -57,10 +57,10 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             // Detach before attaching, so a context set again leaves the handler subscribed once.
             ViewModel.PropertyChanged -= ViewModelPropertyChanged;
             ViewModel.PropertyChanged += ViewModelPropertyChanged;
-            // The question is built inside the animation, so the container is reset right
-            // afterwards to be fully visible and unshifted.
-            AnimateQuestionCreation();
-            // Ensure initial state after animation
+            // The current step is built first; the container is reset right afterwards to be
+            // fully visible and unshifted.
+            BuildCurrentStep();
+            // Ensure initial state after building
             if (Question != null)
             {
                 Question.TranslationX = 0;
@@ -91,12 +91,12 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     {
         var options = ViewModel.CurrentSurvey.CurrentQuestion.Options;
 
-        var sum = options.Count - 1;
-        for (int i = 0; i <= sum; i++)
+        var lastIndex = options.Count - 1;
+        for (int i = 0; i <= lastIndex; i++)
         {
             var grid = CreateOptionGridLayout();
 
-            var option = options[sum - i];
+            var option = options[lastIndex - i];
 
             var button = CreateOptionButton(option);
 
@@ -122,7 +122,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
             grid.Add(button);
 
-            var optionText = AddOptionText(option);
+            var optionText = CreateOptionLabel(option);
             grid.Add(optionText, 1);
 
             QuestionsLayout.Add(grid);
@@ -165,7 +165,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
                         var otherEntry = new CustomEntry
                         {
-                            Placeholder = Caldelor.Presentation.Mobile.Resources.Localization.Localization.Custom_Entry_Placeholder,
+                            Placeholder = Localization.Custom_Entry_Placeholder,
                             WidthRequest = 300,
                             HeightRequest = 100,
                             Keyboard = Keyboard.Text,
@@ -210,7 +210,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
             grid.Add(button);
 
-            var label = AddOptionText(option);
+            var label = CreateOptionLabel(option);
             grid.Add(label, 1);
 
             QuestionsLayout.Add(grid);
@@ -224,7 +224,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
     {
         var sliderLayout = CreateLikertItemLayout();
 
-        var percentage = CreateLabelText(ViewModel.CurrentSurvey.CurrentQuestion.Options[0] + " - " +
+        var caption = CreateLabelText(ViewModel.CurrentSurvey.CurrentQuestion.Options[0] + " - " +
                                          ViewModel.CurrentSurvey.CurrentQuestion.Options[^1]);
 
         var slider = CreateSlider();
@@ -241,11 +241,11 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
         // Options[1]) instead of the min and max labels, and it is shown in bold.
         if ((int)slider.Maximum == 2)
         {
-            percentage = CreateLabelBoldText(ViewModel.CurrentSurvey.CurrentQuestion.Options[rangeNumbers - 2] + " - "
+            caption = CreateLabelBoldText(ViewModel.CurrentSurvey.CurrentQuestion.Options[rangeNumbers - 2] + " - "
                                            + ViewModel.CurrentSurvey.CurrentQuestion.Options[rangeNumbers - 1]);
         }
 
-        sliderLayout.Add(percentage);
+        sliderLayout.Add(caption);
         sliderLayout.Add(slider);
 
         QuestionsLayout.Add(sliderLayout);
@@ -272,33 +272,33 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             ViewModel.ContinueCommand.Execute(null);
         };
 
-        var satisfactionPercentage1 = CreateSatisfactionButton("😡", SatisfactionRating.Very_Unsatisfied, ratingSelected);
-        var satisfactionPercentage2 = CreateSatisfactionButton("🙁", SatisfactionRating.Unsatisfied, ratingSelected);
-        var satisfactionPercentage3 = CreateSatisfactionButton("😑", SatisfactionRating.Neutral, ratingSelected);
-        var satisfactionPercentage4 = CreateSatisfactionButton("🙂", SatisfactionRating.Satisfied, ratingSelected);
-        var satisfactionPercentage5 = CreateSatisfactionButton("😀", SatisfactionRating.Very_Satisfied, ratingSelected);
+        var veryUnsatisfiedButton = CreateSatisfactionButton("😡", SatisfactionRating.Very_Unsatisfied, ratingSelected);
+        var unsatisfiedButton = CreateSatisfactionButton("🙁", SatisfactionRating.Unsatisfied, ratingSelected);
+        var neutralButton = CreateSatisfactionButton("😑", SatisfactionRating.Neutral, ratingSelected);
+        var satisfiedButton = CreateSatisfactionButton("🙂", SatisfactionRating.Satisfied, ratingSelected);
+        var verySatisfiedButton = CreateSatisfactionButton("😀", SatisfactionRating.Very_Satisfied, ratingSelected);
 
         var firstRowLayout = CreateHorizontalLayout();
-        firstRowLayout.Add(satisfactionPercentage1);
-        firstRowLayout.Add(satisfactionPercentage2);
-        firstRowLayout.Add(satisfactionPercentage3);
-        firstRowLayout.Add(satisfactionPercentage4);
-        firstRowLayout.Add(satisfactionPercentage5);
+        firstRowLayout.Add(veryUnsatisfiedButton);
+        firstRowLayout.Add(unsatisfiedButton);
+        firstRowLayout.Add(neutralButton);
+        firstRowLayout.Add(satisfiedButton);
+        firstRowLayout.Add(verySatisfiedButton);
 
-        var unsatisfactedLabel = CreateLabelText(Localization.Poor_Rating_Text);
-        unsatisfactedLabel.HorizontalOptions = LayoutOptions.Start;
+        var unsatisfiedLabel = CreateLabelText(Localization.Poor_Rating_Text);
+        unsatisfiedLabel.HorizontalOptions = LayoutOptions.Start;
 
-        var satisfactedLabel = CreateLabelText(Localization.Awesome_Rating_Text);
-        satisfactedLabel.HorizontalOptions = LayoutOptions.End;
+        var satisfiedLabel = CreateLabelText(Localization.Awesome_Rating_Text);
+        satisfiedLabel.HorizontalOptions = LayoutOptions.End;
 
         QuestionsLayout.Add(firstRowLayout);
-        QuestionsLayout.Add(CreateLabelContainerLayout(unsatisfactedLabel, satisfactedLabel));
+        QuestionsLayout.Add(CreateLabelContainerLayout(unsatisfiedLabel, satisfiedLabel));
     }
     private void AddTextMultipleSurveyAnswer(string? question)
     {
         var textEntry = new CustomEntry
         {
-            Placeholder = Caldelor.Presentation.Mobile.Resources.Localization.Localization.Custom_Entry_Placeholder,
+            Placeholder = Localization.Custom_Entry_Placeholder,
             WidthRequest = 300,
             HeightRequest = 50,
             Keyboard = Keyboard.Text
@@ -371,7 +371,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
             // shuffle puts it in.
             if (option != ViewModel.CurrentSurvey.CurrentQuestion.Options.LastOrDefault())
             {
-                var label = AddOptionText(option);
+                var label = CreateOptionLabel(option);
 
                 label.HorizontalOptions = LayoutOptions.Center;
 
@@ -412,7 +412,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
                     {
                         var otherEntry = new CustomEntry
                         {
-                            Placeholder = Caldelor.Presentation.Mobile.Resources.Localization.Localization.Custom_Entry_Placeholder,
+                            Placeholder = Localization.Custom_Entry_Placeholder,
                             WidthRequest = 300,
                             HeightRequest = 100,
                             Keyboard = Keyboard.Text
@@ -468,7 +468,7 @@ public partial class SoundSurveyPage : BaseContentPage<SurveyViewModel>
 
             if (option != currentOptions.LastOrDefault())
             {
-                var label = AddOptionText(option);
+                var label = CreateOptionLabel(option);
 
                 label.HorizontalOptions = LayoutOptions.Center;
 
